@@ -1,0 +1,15 @@
+namespace PelreRio.Enums
+{
+    /// <summary>
+    /// Kinds of balance movement; CashIn is the default zero.
+    /// </summary>
+    public enum MovementType
+    {
+        CashIn,
+        CashOut,
+        Send,
+        Received,
+        Consumption,
+        Charge
+    }
+}

@@ -1,0 +1,46 @@
+using System.Threading.Tasks;
+using PelreRio.Commands;
+using Xamarin.Forms;
+
+namespace PelreRio.ViewModels.CashIn
+{
+    /// <summary>
+    /// Final screen of the cash-in flow, showing the amount and offering a way back home.
+    /// </summary>
+    public class CashInStatusViewModel : BaseViewModel
+    {
+        private decimal? amount;
+        public decimal? Amount
+        {
+            get => amount;
+            set
+            {
+                if (Amount == value)
+                    return;
+
+                amount = value;
+                OnPropertyChanged(nameof(Amount));
+            }
+        }
+        private SandboxedCommand returnHomeCommand;
+        public SandboxedCommand ReturnHomeCommand
+        {
+            get => returnHomeCommand;
+            private set
+            {
+                if (Equals(returnHomeCommand, value))
+                    return;
+
+                returnHomeCommand = value;
+                OnPropertyChanged(nameof(ReturnHomeCommand));
+            }
+        }
+        private async Task ReturnHome()
+        {
+            // The stack is popped first without animation, so the absolute route to home does not
+            // leave cash-in pages behind it.
+            await Shell.Current.Navigation.PopToRootAsync(false);
+            await Shell.Current.GoToAsync("///home");
+        }
+    }
+}

@@ -1,0 +1,36 @@
+using PelreRio.ViewModels.Card;
+using PelreRio.Views.ContentViews.Card;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace PelreRio.Views
+{
+    public partial class InsertCardPage : BasePage
+    {
+        private InsertCardViewModel Vm;
+        public InsertCardPage()
+        {
+            InitializeComponent();
+
+            var vm = new InsertCardViewModel(
+                LoggerService,
+                TypeLocator.Resolve<Services.ICardService>(),
+                TypeLocator.Resolve<Settings.IAppSettings>(),
+                TypeLocator.Resolve<Acr.UserDialogs.IUserDialogs>()
+                );
+            BindingContext = vm;
+            Vm = vm;
+            // Title is the class name, "InsertCardPage".
+            Vm.Title = typeof(InsertCardPage).Name;
+        }
+
+        protected override void OnDisappearing()
+        {
+            // Messages are released whenever the page disappears, not only when it is closed; a
+            // page shown again reuses this same view model, which is built once in the
+            // constructor.
+            Vm.UnSubscribeMessages();
+            base.OnDisappearing();
+        }
+    }
+}

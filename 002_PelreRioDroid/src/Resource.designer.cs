@@ -1,0 +1,15 @@
+#pragma warning disable 1591
+
+namespace PelreRio.Droid {
+	
+	
+	/// <summary>Class containing all references to resources.</summary>
+	[System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "13.2.1.111")]
+	public partial class Resource {
+		
+		static Resource() {
+			global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+		}
+	}
+}
+#pragma warning restore 1591
