@@ -219,8 +219,9 @@ namespace PelreRio
             OpenMenuItemCommand = new SandboxedCommand<string>(OpenMenuItem);
 
             // Started only after routes, BindingContext, services and the initial property values
-            // are set, since the navigation it performs depends on all of them.
-            SandboxedNotifyTask.Create(() => InitializeAsync());
+            // are set, since the navigation it performs depends on all of them; posted to the main
+            // thread so it runs once this shell is the MainPage that Shell.Current returns.
+            Device.BeginInvokeOnMainThread(() => SandboxedNotifyTask.Create(() => InitializeAsync()));
             SetVersionLabel();
         }
 
@@ -400,7 +401,7 @@ namespace PelreRio
                 // Both requests are started before awaiting, so they run concurrently.
                 // Task.WhenAll rethrows the first failure, and then no key is stored.
                 Task<string> freeCoffee = _securityService.GetFreeCoffeeAsync();
-                Task<string> freeBeer = _securityService.GetFreeBeerAsync();
+                Task freeBeer = _securityService.GetFreeBeerAsync();
 
                 await Task.WhenAll(freeCoffee, freeBeer);
 

@@ -6,7 +6,7 @@ namespace PelreRio.ApiClient
 {
     public class AppHttpClient : IAppHttpClient
     {
-        private const string BaseUrl = "https://api-wallet-prd.example";
+        private static readonly string BaseUrl = Environment.GetEnvironmentVariable("PELRERIO_API_URL") ?? "https://api-wallet-prd.example";
 
         public AppHttpClient()
         {

@@ -10,6 +10,9 @@ namespace PelreRio.Enums
         Send,
         Received,
         Consumption,
-        Charge
+        Charge,
+        DollarDepot,
+        TransferReceived,
+        Exchange
     }
 }

@@ -147,7 +147,7 @@ namespace PelreRio.Services
             return result.Data;
         }
 
-        public async Task<CardDetails> GetDecodedCard(string cardId)
+        public async Task<Models.Card.Prisma.CardDetails> GetDecodedCard(string cardId)
         {
             var result = await ExecuteRequest(
                     () => GetRestServiceFor<ICardApi>().GetDecodedCard(cardId))

@@ -46,7 +46,7 @@ namespace PelreRio.Services
         /// </summary>
         Task<EncodedCardInfo> GetEncodedCard(string cardId);
 
-        Task<CardDetails> GetDecodedCard(string cardId);
+        Task<Models.Card.Prisma.CardDetails> GetDecodedCard(string cardId);
 
         /// <summary>
         /// Transactions are filtered by month and year, both given as strings.

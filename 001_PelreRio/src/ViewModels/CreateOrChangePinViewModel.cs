@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
-using PelreRio.Base;
 using PelreRio.Commands;
 using PelreRio.Interactions;
 using PelreRio.Languages;

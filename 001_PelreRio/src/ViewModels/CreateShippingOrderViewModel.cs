@@ -5,7 +5,6 @@ using System.Text.Encodings.Web;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
 using PelreRio.Commands;
-using PelreRio.Interfaces.Navigation;
 using PelreRio.Languages;
 using PelreRio.Models;
 using PelreRio.Models.Card;

@@ -1,5 +1,4 @@
 using System.Threading.Tasks;
-using PelreRio.Base;
 using PelreRio.Commands;
 using PelreRio.Services.Logger;
 using Xamarin.Forms;

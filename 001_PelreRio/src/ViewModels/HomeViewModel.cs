@@ -25,13 +25,11 @@ namespace PelreRio.ViewModels
     using PelreRio.Sandbox;
     using Xamarin.CommunityToolkit.ObjectModel;
     using PelreRio.Views.Popups;
-    using PelreRio.Models.Notifications;
     using Plugin.FirebasePushNotification;
     using Xamarin.Essentials;
     using PelreRio.Models.Firebase;
     using PelreRio.Services.FireBase;
     using PelreRio.Repositories;
-    using PelreRio.Enums.Transaction;
     using PelreRio.Models.Benefits;
     using PelreRio.Views.Benefits;
     using PelreRio.Models.News;
@@ -717,7 +715,7 @@ namespace PelreRio.ViewModels
             HideBalanceCommand = new SandboxedCommand(HideBalance);
             OpenBonusRangesPopupCommand = new SandboxedCommand(OpenBonusRangesPopup);
             GoToActiveCouponsPageCommand = new Command(GoToActiveCouponsPage);
-            GoToBenefitsCommand = new Command(async () => await Shell.Current.GoToAsync("benefit_details"));
+            GoToBenefitsCommand = new Command(async () => await Shell.Current.GoToAsync("benefits"));
             GoToPendingMovementsCommand = new SandboxedCommand(async () => await Shell.Current.GoToAsync("pendings_approval"));
             GoToBannerPathCommand = new SandboxedCommand<string>(GoToBannerPath);
             SeeCouponDetailsCommand = new SandboxedCommand<DiscountProduct>(SeeCouponDetails);
@@ -843,7 +841,7 @@ namespace PelreRio.ViewModels
         {
             if (await ValidateUserStatus())
             {
-                await Shell.Current.GoToAsync("///request_card");
+                await Shell.Current.GoToAsync("requestcard");
             }
         }
 

@@ -3,7 +3,6 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
 using PelreRio.Commands;
-using PelreRio.Dialogs;
 using PelreRio.Extensions;
 using PelreRio.Helpers;
 using PelreRio.Languages;
@@ -202,7 +201,7 @@ namespace PelreRio.ViewModels
             _userDialogs.HideLoading();
             SendLoginCompletedMessage();
             
-            if (loginResponse.User.EmailConfirmationStatus == EmailConfirmationStatus.Pending)
+            if (loginResponse.User.EmailConfirmationStatus == Enums.UserDataVerificationStatus.Pending)
             {
                 await Shell.Current.GoToAsync($"/email_confirmation?userEmail={loginResponse.User.Email}");
             }

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
 using PelreRio.Commands;
-using PelreRio.Models.Account;
 using PelreRio.Models.Card;
 using PelreRio.Models.Card.Prisma;
 using PelreRio.Services;

@@ -1,5 +1,4 @@
 using PelreRio.ViewModels.LearnAndWin;
-using PelreRio.ViewModels.Payment;
 using Xamarin.Forms;
 
 using FreshMvvm;

@@ -4,7 +4,6 @@ using Acr.UserDialogs;
 using PelreRio.ViewModels;
 using PelreRio.ViewModels.Base;
 using PelreRio.ViewModels.CashIn;
-using PelreRio.ViewModels.Profile;
 using PelreRio.Services;
 using FFImageLoading.Forms;
 using PelreRio.Settings;

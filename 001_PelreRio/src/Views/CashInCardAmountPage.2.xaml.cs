@@ -15,6 +15,8 @@ namespace PelreRio.Views
     [QueryProperty(nameof(Account_USD), nameof(Account_USD))]
     public partial class CashInCardAmountPage : BasePage
     {
+        private Editor entryAmount;
+
         static readonly Color DarkBlue = Color.FromRgb(0x24, 0x35, 0x8F);
         static readonly Color LightBlue = Color.FromRgb(0x8C, 0xCB, 0xE9);
         static readonly Color OffWhite = Color.FromRgb(0xFA, 0xFA, 0xFA);
@@ -381,7 +383,7 @@ namespace PelreRio.Views
 
             var nameScope = new NameScope();
             NameScope.SetNameScope(this, nameScope);
-            nameScope.RegisterName("entryAmount", entryAmount);
+            ((INameScope)nameScope).RegisterName("entryAmount", entryAmount);
         }
 
         /// <summary>

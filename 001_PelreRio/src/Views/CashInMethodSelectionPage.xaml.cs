@@ -3,7 +3,6 @@ using PelreRio.Enums;
 using PelreRio.Services;
 using PelreRio.Settings;
 using PelreRio.ViewModels.CashIn;
-using Polly;
 using System;
 using Xamarin.CommunityToolkit.UI.Views;
 using Xamarin.Forms;

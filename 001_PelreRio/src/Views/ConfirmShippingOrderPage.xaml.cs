@@ -15,6 +15,13 @@ namespace PelreRio.Views
         private readonly ConfirmShippingOrderViewModel _vm;
 
         /// <summary>
+        /// The confirm_shipping_order route hands on no order: the page opens without one.
+        /// </summary>
+        public ConfirmShippingOrderPage() : this(null)
+        {
+        }
+
+        /// <summary>
         /// The page shows Waypoints[1] of this order, so the order needs at least two waypoints.
         /// </summary>
         public ConfirmShippingOrderPage(ShippingOrderResponse shippingOrder)

@@ -1,5 +1,4 @@
 using PelreRio.Extensions;
-using PelreRio.Logger;
 using PelreRio.Services;
 using PelreRio.Settings;
 using PelreRio.ViewModels;

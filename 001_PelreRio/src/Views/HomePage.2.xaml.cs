@@ -3,16 +3,12 @@ using FFImageLoading.Forms;
 using PelreRio.Components;
 using PelreRio.Helpers;
 using PelreRio.Languages;
-using PelreRio.Models.Response;
-using PelreRio.Popups;
 using PelreRio.Services;
 using PelreRio.ViewModels;
 using PanCardView.EventArgs;
 using Rg.Plugins.Popup.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static PelreRio.Models.Response.GetUserInformation;
-using static PelreRio.Models.Response.RedeemExchangePointResponse;
 
 namespace PelreRio.Views
 {

@@ -6,61 +6,8 @@ using Xamarin.Forms.Xaml;
 
 namespace PelreRio.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class HomePage : BasePage
     {
-        public HomePage ()
-        {
-			InitializeComponent ();
-			
-			
-        }
-
-		DateTime lastButtonDataTapped = DateTime.MinValue;
-		int lastMovementId;
-		private void listCardsMovements_Tapped(object sender, EventArgs e)
-		{
-			var model = BindingContext as HomePageViewModel;
-
-			if (model.LastMovement != null )
-			{
-
-				// Taps within 2000 ms of the previous tap skip the open/close logic, but the
-				// timestamp below still resets, so steady tapping keeps extending this window.
-				if (DateTime.Now.Subtract(lastButtonDataTapped).TotalMilliseconds < 2000)
-				{
-				}
-
-
-				else
-				{
-
-
-
-					if (model.LastMovement.Id == lastMovementId && (DateTime.Now.Subtract(lastButtonDataTapped).TotalSeconds <= 1))
-					{
-						model.IsOpenDetailsMove = false;
-						model.LastMovement = new HistoryMovement();
-						lastMovementId = 0;
-					}
-					else
-					{
-						// The detail view opens for the current movement, and its Id is kept so a
-						// later tap can compare against it.
-						model.LastMovement = model.LastMovement;
-						model.IsOpenDetailsMove = true;
-						lastMovementId = model.LastMovement.Id;
-					}
-
-				}
-
-				// This runs on ignored taps too, and ModalOpenClose is called regardless of which
-				// branch ran.
-				lastButtonDataTapped = DateTime.Now;
-				model.ModalOpenClose();
-			}
-		}
-
 		// Row of the movements list: activity icon, counterpart name, date and amount.
 		DataTemplate CreateMovementItemTemplate()
 		{

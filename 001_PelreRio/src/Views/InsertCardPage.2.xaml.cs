@@ -3,8 +3,7 @@ using PelreRio.Behaviors;
 using PelreRio.Components;
 using PelreRio.Converters;
 using PelreRio.Languages;
-using PelreRio.Services.Navigation;
-using PelreRio.ViewModels.Cards;
+using PelreRio.ViewModels.Card;
 using Rg.Plugins.Popup.Extensions;
 using Xamarin.CommunityToolkit.Converters;
 using Xamarin.CommunityToolkit.Effects;
@@ -14,18 +13,7 @@ namespace PelreRio.Views
 {
     public partial class InsertCardPage : BasePage
     {
-        private InsertCardViewModel _viewModel;            
         private Image card_image;
-        
-        public InsertCardPage()
-        {
-            InitializeComponent();
-            InitializeViewModel();
-            // Centring the anchor makes the Y rotation and scaling pivot around the middle of the
-            // card.
-            card_image.AnchorX = 0.5;
-            card_image.AnchorY = 0.5;
-        }
 
         private void InitializeComponent()
         {
@@ -415,91 +403,6 @@ namespace PelreRio.Views
             var stop = new MagicGradients.GradientStop { Color = Color.FromHex(color) };
             stop.SetValue(MagicGradients.GradientStop.OffsetProperty, new MagicGradients.Xaml.OffsetTypeConverter().ConvertFromInvariantString(offset));
             return stop;
-        }
-
-        private void InitializeViewModel()
-        {
-            // BindingContext must already hold an InsertCardViewModel when the constructor runs;
-            // otherwise no commands are attached and later animation calls do nothing.
-            _viewModel = BindingContext as InsertCardViewModel;
-            if (_viewModel is null) return;
-
-            _viewModel.OpenCardPopUpCommand = new Command(OnOpenCardPopUpCommand);            
-            _viewModel.SimulatePaymentCommand = new Command<bool>(OnSimulatePaymentCommand);
-            _viewModel.FlyCardCommand = new Command<bool>(OnFlyCardCommand);
-        }        
-
-        private void OnFlyCardCommand(bool isSuccessfull)
-        {                                                                                        
-            FlyCardAnimation(isSuccessfull);      
-        }
-
-        private void OnSimulatePaymentCommand(bool isSuccessfull)
-        {
-            FlyCardAnimation(isSuccessfull);     
-        } 
-
-        private void FlyCardAnimation(bool isSuccessfull)
-        {
-            double y = card_image.RotationY;
-
-            // RotationY only grows with each call (it gains 360 or reaches 380), so it is folded
-            // back to zero once it reaches a full turn. Example: 360 becomes 0, and a success then
-            // spins it to 360.
-            if (y >= 360)
-            {
-                card_image.RotationY = 0;
-                y = 0;
-            }                          
-                        
-            // FadeTo, TranslateTo and ScaleTo are started without awaiting, so the three
-            // animations run together while this method keeps going.
-            card_image.FadeTo(0,1);
-            card_image.TranslateTo(0, 700, 20);
-            card_image.ScaleTo(4);
-            
-            // Thread.Sleep blocks the calling thread for two seconds; if the command runs on the
-            // UI thread, the animations above cannot advance during that time.
-            System.Threading.Thread.Sleep(2000);
-
-            // The card is put back at its resting position, opacity and scale so the next fly
-            // starts from the same state.
-            card_image.TranslationY = card_image.TranslationX = 0;
-            card_image.Opacity = 1;
-            card_image.ScaleTo(1);
-
-            if (isSuccessfull)
-            {
-                card_image.RotateYTo(y + 360, 60000, Easing.CubicIn);
-            }             
-            else {
-                // The rotation steps up by 20 degrees at a time until it passes 380. Starting from
-                // 0 that is 19 steps (20, 40 … 380), with a 100 ms sleep after each, about 1.9
-                // seconds in total.
-                while (y < 380) {
-                    y = y + 20;
-                    card_image.RotateYTo(y, 1, Easing.CubicIn);
-                    System.Threading.Thread.Sleep(100);
-                }
-            }   
-        }        
-
-        private void OnOpenCardPopUpCommand()
-        {
-            CardsPopUpNavigationService cardPopUpNavigationService = App.Locator.CardsPopUpNavigationService;
-            // The handler unsubscribes itself on close, so each open adds exactly one subscription
-            // and repeated opens do not stack handlers.
-            cardPopUpNavigationService.OnCardPopUpClosed += OnCardPopUpClosed;
-            cardPopUpNavigationService.OpenCardPopUp();
-        }
-
-        private void OnCardPopUpClosed(object sender, EventArgs e)
-        {
-            CardsPopUpNavigationService cardPopUpNavigationService = App.Locator.CardsPopUpNavigationService;
-            cardPopUpNavigationService.OnCardPopUpClosed -= OnCardPopUpClosed;
-            // The close event may be raised off the UI thread, so reloading the view-model data is
-            // moved onto the main thread.
-            this.Dispatcher.BeginInvokeOnMainThread(async () => await _viewModel.PopulateData());
         }
     }
 }

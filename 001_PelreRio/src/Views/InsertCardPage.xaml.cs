@@ -1,5 +1,4 @@
 using PelreRio.ViewModels.Card;
-using PelreRio.Views.ContentViews.Card;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -11,6 +10,10 @@ namespace PelreRio.Views
         public InsertCardPage()
         {
             InitializeComponent();
+            // Centring the anchor makes the Y rotation and scaling pivot around the middle of the
+            // card.
+            card_image.AnchorX = 0.5;
+            card_image.AnchorY = 0.5;
 
             var vm = new InsertCardViewModel(
                 LoggerService,

@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace PelreRio.Views
 {
-    [XamlFilePath("Views/Card/LostOrStolenCardPage.xaml")]
     public partial class LostOrStolenCardPage : BasePage
     {
         public LostOrStolenCardPage()

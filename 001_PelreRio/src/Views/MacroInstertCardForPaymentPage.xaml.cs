@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace PelreRio.Views
 {
-    [XamlFilePath("Views/Transactions/MacroInstertCardForPaymentPage.xaml")]
     public partial class MacroInstertCardForPaymentPage : BasePage
     {
         public MacroInstertCardForPaymentPage()

@@ -1,5 +1,4 @@
 using PelreRio.ViewModels.Transactions;
-using PelreRio.Services.LogService;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -6,7 +6,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Microcharts;
 using SkiaSharp;
-using PelreRio.Extentions;
 using PelreRio.Models;
 using Plugin.Media.Abstractions;
 using Plugin.Media;

@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace PelreRio.Views
 {
-    [XamlFilePath("Views/OnBoarding/OnBoardingRequestPermissionsPage.xaml")]
     public partial class OnBoardingRequestPermissionsPage : BasePage
     {
 

@@ -1,6 +1,5 @@
 using Rg.Plugins.Popup.Services;
 using PelreRio.ViewModels;
-using PelreRio.ViewModels.Account;
 using PelreRio.ViewModels.OnBoarding;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

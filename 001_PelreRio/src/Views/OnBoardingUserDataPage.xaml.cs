@@ -1,13 +1,10 @@
 using System;
 using PelreRio.Models;
 using PelreRio.ViewModels.OnBoarding;
-using PelreRio.ViewModels.Popup;
-using PelreRio.Views.Popup;
 using PelreRio.Settings;
 using PelreRio.Services;
 using Xamarin.Forms;
 using Xamarin.CommunityToolkit.ObjectModel;
-using PelreRio.Constants;
 using Newtonsoft.Json;
 
 namespace PelreRio.Views

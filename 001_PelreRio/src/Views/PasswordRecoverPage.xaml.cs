@@ -5,8 +5,6 @@ using Xamarin.Forms.Xaml;
 using FFImageLoading.Forms;
 
 
-using PelreRio.Config;
-using PelreRio.Utils;
 using PelreRio.Views;
 using PelreRio.ViewModels;
 using PelreRio.Services;

@@ -14,7 +14,6 @@ using PelreRio.Interactions;
 
 namespace PelreRio.Views
 {
-    [XamlFilePath("Views/Access/PinBlockPage.xaml")]
     public partial class PinBlockPage : BasePage
     {
         private readonly PinBlockViewModel _vm;

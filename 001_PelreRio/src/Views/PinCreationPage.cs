@@ -1,4 +1,3 @@
-using PelreRio.Utils.Base;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

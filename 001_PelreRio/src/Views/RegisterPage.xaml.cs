@@ -285,6 +285,7 @@ namespace PelreRio.Views
             };
 
             var checkBox1 = new CheckBox {
+                StyleId = "termsAndConditions",
                 HorizontalOptions = LayoutOptions.Start,
                 VerticalOptions = LayoutOptions.Center,
                 BoxBackgroundColor = Color.White,

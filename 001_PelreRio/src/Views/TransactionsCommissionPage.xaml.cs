@@ -1,10 +1,7 @@
-using PelreRio.Core.Controls;
 using PelreRio.Helpers;
 using PelreRio.Services;
 using PelreRio.Settings;
 using PelreRio.ViewModels;
-using PelreRio.ViewModels.Onboarding;
-using PelreRio.ViewModels.Services;
 using PelreRio.ViewModels.Transactions;
 using Acr.UserDialogs;
 using Xamarin.Forms;

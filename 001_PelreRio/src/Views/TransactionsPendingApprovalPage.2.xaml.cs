@@ -1,10 +1,8 @@
 using PelreRio.Enums;
-using PelreRio.Models.Responses;
 using PelreRio.Services;
 using Refit;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using PelreRio.Models.Responses.MoneyRequestResponses;
 using Microsoft.AppCenter.Crashes;
 using PelreRio.Languages;
 using PelreRio.ViewModels.Transactions;
@@ -22,12 +20,6 @@ namespace PelreRio.Views
         /// <summary>
         /// The page builds its whole layout in code instead of loading XAML.
         /// </summary>
-        public TransactionsPendingApprovalPage()
-        {
-            InitializeComponent();
-           
-        }
-
         private void InitializeComponent()
         {
             Resources = new ResourceDictionary();
@@ -105,6 +97,10 @@ namespace PelreRio.Views
             root.Children.Add(grid);
             Content = root;
         }
+
+        private static object LoadPendingReceiptTemplate() => new PendingReceiptTemplate();
+
+        private static object LoadPendingTransferTemplate() => new PendingTransferTemplate();
 
         /// <summary>
         /// Binds the tap command by path against the page's BindingContext, so the command resolves
@@ -241,5 +237,14 @@ namespace PelreRio.Views
             };
             return refreshView;
         }
+    }
+
+    /// <summary>
+    /// One pending entry of the sent list (TransactionsPendingApprovalPage.2.xaml). Bindings in
+    /// the XAML resolve against the item the list supplies.
+    /// </summary>
+    public partial class PendingTransferTemplate : ContentView
+    {
+        public PendingTransferTemplate() => InitializeComponent();
     }
 }

@@ -7,7 +7,9 @@ using Xamarin.Forms.Xaml;
 
 namespace PelreRio.Views
 {
-    [XamlFilePath("Views/Transactions/TransactionsPendingApprovalPage.xaml")]
+    /// <summary>
+    /// Página que muestra los movimientos pendientes por aprobación
+    /// </summary>
     public partial class TransactionsPendingApprovalPage : BasePage
     {
         public TransactionsPendingApprovalPage()
@@ -26,5 +28,14 @@ namespace PelreRio.Views
             // displayed title.
             viewModel.Title = nameof(TransactionsPendingApprovalPage);
         }
+    }
+
+    /// <summary>
+    /// One pending entry of the received list (TransactionsPendingApprovalPage.xaml). Bindings in
+    /// the XAML resolve against the item the list supplies.
+    /// </summary>
+    public partial class PendingReceiptTemplate : ContentView
+    {
+        public PendingReceiptTemplate() => InitializeComponent();
     }
 }

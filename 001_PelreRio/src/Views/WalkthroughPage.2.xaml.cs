@@ -76,14 +76,7 @@ namespace PelreRio.Views
             carousel.SetBinding(PanCardView.CardsView.ItemsSourceProperty, "Items");
             carousel.SetBinding(PanCardView.CardsView.SelectedIndexProperty, "Position");
 
-            var itemTemplate = new DataTemplate();
-            var cardTemplateLoader = new CardTemplateLoader
-            {
-                parentValues = new object[] { itemTemplate, carousel, rootLayout, this },
-                root = this,
-            };
-            ((IDataTemplate)itemTemplate).LoadTemplate = cardTemplateLoader.LoadDataTemplate;
-            carousel.ItemTemplate = itemTemplate;
+            carousel.ItemTemplate = new DataTemplate(CreateCardView);
 
             var indicators = new IndicatorsControl
             {

@@ -4,8 +4,6 @@ using Xamarin.Forms.Xaml;
 using PelreRio.Helpers;
 using PelreRio.Models;
 using PelreRio.ViewModels;
-using PelreRio.Views.Bases;
-using PelreRio.Resources;
 
 namespace PelreRio.Views
 {

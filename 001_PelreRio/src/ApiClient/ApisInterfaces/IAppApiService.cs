@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using PelreRio.Models;
 using Refit;
+using Card = PelreRio.Models.Card;
 
 namespace PelreRio.ApiClient.ApisInterfaces
 {

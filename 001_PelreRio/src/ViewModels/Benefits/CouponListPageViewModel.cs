@@ -5,7 +5,6 @@ using Acr.UserDialogs;
 using PelreRio.Commands;
 using PelreRio.Models;
 using PelreRio.Models.Benefits;
-using PelreRio.Public.Utility;
 using PelreRio.Repositories;
 using PelreRio.Services;
 using PelreRio.Services.Logger;

@@ -1,5 +1,6 @@
 using System.Threading.Tasks;
 using PelreRio.Commands;
+using PelreRio.Services.Logger;
 using Xamarin.Forms;
 
 namespace PelreRio.ViewModels.CashIn
@@ -9,6 +10,11 @@ namespace PelreRio.ViewModels.CashIn
     /// </summary>
     public class CashInStatusViewModel : BaseViewModel
     {
+        public CashInStatusViewModel(ILoggerService loggerService) : base(loggerService)
+        {
+            ReturnHomeCommand = new SandboxedCommand(ReturnHome);
+        }
+
         private decimal? amount;
         public decimal? Amount
         {

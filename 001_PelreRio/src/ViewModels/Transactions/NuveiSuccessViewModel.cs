@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using System.Web;
 using Acr.UserDialogs;
 using PelreRio.Commands;
-using PelreRio.Managers;
 using PelreRio.Models;
 using PelreRio.Models.Transactions;
 using PelreRio.Services;

@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using PelreRio.Commands;
 using PelreRio.Helpers;
-using PelreRio.Managers;
 using PelreRio.Models;
 using PelreRio.Services.Logger;
 using PelreRio.Settings;

@@ -1,17 +1,13 @@
 using FreshMvvm;
 using Acr.UserDialogs;
 using PelreRio.Services;
-using PelreRio.Tracker;
 using PelreRio.Settings;
-using PelreRio.Views.Base;
 using PelreRio.Languages;
 using PelreRio.ViewModels.Benefits;
 
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using PelreRio.Models.Model;
-using PelreRio.Resources;
 
 namespace PelreRio.Views.Benefits
 {

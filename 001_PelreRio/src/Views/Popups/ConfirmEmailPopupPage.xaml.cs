@@ -254,16 +254,6 @@ namespace PelreRio.Views.Popups
             await PopupNavigation.Instance.PopAllAsync();
         }
 
-        private void FocusOnNextEntry(
-            SingleInputEntryComponent entryA,
-            SingleInputEntryComponent entryB)
-        {
-            if (entryA.EntryText.Length == 1)
-            {
-                entryB.IsFocus = true;
-            }
-        }
-
         #endregion
     }
 }

@@ -13,4 +13,28 @@ namespace PelreRio.Models.Card.Prisma
         [JsonProperty("reason")]
         public string Reason { get; set; }
     }
+
+    /// <summary>
+    /// Reason codes for a card status change, with upper case names.
+    /// </summary>
+    public enum CardStatusChangeReasonType
+    {
+        LOST,
+
+        STOLEN,
+
+        ISSUER_INTERNAL_REASON
+    }
+
+    /// <summary>
+    /// Card states with upper case names, ACTIVE being the default.
+    /// </summary>
+    public enum CardStatusType
+    {
+        ACTIVE,
+
+        SUSPENDED,
+
+        BLOCKED
+    }
 }

@@ -1,14 +1,12 @@
 using PelreRio.Services;
 using PelreRio.Settings;
 using PelreRio.ViewModels.Card.Pin;
-using PelreRio.Views.Card.Accounts;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Acr.UserDialogs;
 
 namespace PelreRio.Views.Card.Pin
 {
-    [XamlFilePath("Views/Card/Pin/GeneratePinPage.xaml")]
     public partial class GeneratePinPage : BasePage
     {
         GeneratePinViewModel Vm;

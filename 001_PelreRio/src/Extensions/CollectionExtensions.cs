@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+
+namespace PelreRio.Extensions
+{
+    public static class CollectionExtensions
+    {
+        public static void AddRange<T>(this ICollection<T> collection, IEnumerable<T> items)
+        {
+            foreach (var item in items)
+                collection.Add(item);
+        }
+    }
+}

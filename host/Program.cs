@@ -1,0 +1,28 @@
+using System;
+
+namespace PelreRio.Host
+{
+    /// <summary>
+    /// Runs the app headless: the first screen, then one command per line from standard input until it ends, the screen
+    /// after each. Commands: show; tap TEXT-OR-NAME; type NAME-OR-PLACEHOLDER TEXT; go ROUTE; back; answer TEXT;
+    /// browse URL. The API is the app's default, or PELRERIO_API_URL.
+    /// </summary>
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            HeadlessPlatform platform;
+            try
+            {
+                platform = AndroidHead.Start();
+            }
+            catch (Exception ex)
+            {
+                Console.Error.WriteLine("The app did not start: " + ex);
+                return 1;
+            }
+            platform.RunConsole(Console.In, Console.Out);
+            return 0;
+        }
+    }
+}
