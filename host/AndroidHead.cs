@@ -25,6 +25,9 @@ namespace PelreRio.Host
     /// and loads the app. Sign-in users come from the environment (JSON): PELRERIO_GOOGLE_USER (a GoogleUser),
     /// PELRERIO_FACEBOOK_USER (Facebook's user data), PELRERIO_APPLE_USER (an AppleAccount); without one that sign-in is
     /// cancelled. PELRERIO_REMOTE_CONFIG (a RemoteConfig) and PELRERIO_DOLLAR_REAL_RATE set the remote config.
+    /// PELRERIO_CONTACTS (a list of Xamarin.Essentials Contacts) fills the device's address book.
+    /// PELRERIO_PERMISSIONS ({"LocationWhenInUse":"Denied"}) sets the user's answers to permission requests;
+    /// PELRERIO_NO_APP_FOR (["mailto"]) lists the URI schemes no installed app opens.
     /// </summary>
     public static class AndroidHead
     {
@@ -51,6 +54,10 @@ namespace PelreRio.Host
             DependencyService.RegisterSingleton<IFirebaseRemoteConfigServices>(new FirebaseRemoteConfig());
             GoogleClientManager.StandInUser = FromEnvironment<GoogleUser>("PELRERIO_GOOGLE_USER");
             FacebookClientManager.StandInUser = Environment.GetEnvironmentVariable("PELRERIO_FACEBOOK_USER");
+            StandIn.Contacts.AddRange(FromEnvironment<List<Xamarin.Essentials.Contact>>("PELRERIO_CONTACTS") ?? new List<Xamarin.Essentials.Contact>());
+            foreach (var permission in FromEnvironment<Dictionary<string, PermissionStatus>>("PELRERIO_PERMISSIONS") ?? new Dictionary<string, PermissionStatus>())
+                StandIn.PermissionStatuses[typeof(Permissions).GetNestedType(permission.Key) ?? throw new ArgumentException("no permission " + permission.Key)] = permission.Value;
+            StandIn.NoAppFor.UnionWith(FromEnvironment<List<string>>("PELRERIO_NO_APP_FOR") ?? new List<string>());
             UserDialogs.ToastShown -= OnToast;
             UserDialogs.ToastShown += OnToast;
         }

@@ -11,7 +11,7 @@ using Xamarin.Forms;
 namespace PelreRio.Host
 {
     /// <summary>
-    /// The screen and the touch: what the user sees of the current page, and the typed commands (tap, type, go, back,
+    /// The screen and the touch: what the user sees of the current page, and the typed commands (tap, type, enter, go, back,
     /// answer, browse) acting on it as a finger or the system would. Each command settles before it returns.
     /// </summary>
     public sealed partial class HeadlessPlatform
@@ -156,6 +156,12 @@ namespace PelreRio.Host
                         return;
                     kind = "busy";
                     break;
+                case Xamarin.Forms.GoogleMaps.Map map:
+                    // The map shows where it was moved to and its pins; a tap on a pin raises PinClicked, as a finger would.
+                    Add(nodes, "map", map, map.VisibleRegion?.Center.ToString(), depth, tappable, item);
+                    foreach (var pin in map.Pins.ToList())
+                        Add(nodes, "pin", map, pin.Label + " (" + pin.Address + ")", depth + 1, null, item).Item = pin;
+                    return;
                 case ListView list:
                     WalkListView(list, depth, nodes);
                     return;
@@ -229,6 +235,8 @@ namespace PelreRio.Host
                 Walk(emptyView, depth + 1, nodes, null, null);
             else if (source.Count == 0 && items.EmptyView != null)
                 Add(nodes, "label", items, items.EmptyView.ToString(), depth + 1, null, null);
+            if (items is StructuredItemsView { Header: View header })
+                WalkHeaderOrFooter(items, header, depth, nodes);
             var grouped = items is GroupableItemsView groupable && groupable.IsGrouped;
             for (var g = 0; g < source.Count; g++)
             {
@@ -244,6 +252,16 @@ namespace PelreRio.Host
                     WalkItem(items, realized, source[g], -1, g, depth + 1, nodes);
                 }
             }
+            if (items is StructuredItemsView { Footer: View footer })
+                WalkHeaderOrFooter(items, footer, depth, nodes);
+        }
+
+        /// <summary>A collection's header or footer view: as a renderer shows it, a logical child of the collection.</summary>
+        void WalkHeaderOrFooter(ItemsView items, View view, int depth, List<ScreenNode> nodes)
+        {
+            if (view.Parent == null)
+                items.AddLogicalChild(view);
+            Walk(view, depth + 1, nodes, null, null);
         }
 
         void WalkItem(ItemsView items, Dictionary<object, View> realized, object data, int group, int index, int depth, List<ScreenNode> nodes)
@@ -338,7 +356,7 @@ namespace PelreRio.Host
             }
         }
 
-        /// <summary>Runs one typed command (show, tap, type, go, back, answer, browse) and returns the screen after it,
+        /// <summary>Runs one typed command (show, tap, type, enter, go, back, answer, browse) and returns the screen after it,
         /// with the error if it failed. A crash of the app is reported, not thrown.</summary>
         public string Execute(string line)
         {
@@ -364,6 +382,9 @@ namespace PelreRio.Host
                         var target = quoted > 0 ? rest.Substring(1, quoted - 1) : rest.Split(' ', 2)[0];
                         Type(target, rest.Substring(Math.Min(rest.Length, quoted > 0 ? quoted + 1 : target.Length)).Trim());
                         break;
+                    case "enter":
+                        Enter(rest);
+                        break;
                     case "go":
                         Go(rest);
                         break;
@@ -377,7 +398,7 @@ namespace PelreRio.Host
                         Browse(rest);
                         break;
                     default:
-                        error = "unknown command (show, tap, type, go, back, answer, browse): " + parts[0];
+                        error = "unknown command (show, tap, type, enter, go, back, answer, browse): " + parts[0];
                         break;
                 }
             }
@@ -431,6 +452,10 @@ namespace PelreRio.Host
                 toggle.IsToggled = !toggle.IsToggled;
             else if (node.Element is CheckBox check)
                 check.IsChecked = !check.IsChecked;
+            else if (node.Element is Xamarin.Forms.GoogleMaps.Map map && node.Kind == "pin")
+                map.SendPinClicked((Xamarin.Forms.GoogleMaps.Pin)node.Item);
+            else if (node.Element is Xamarin.Forms.GoogleMaps.Map mapArea && node.Tappable == null)
+                mapArea.SendMapClicked(mapArea.VisibleRegion?.Center ?? default);
             else if (node.Tappable != null)
                 node.Tappable.GestureRecognizers.OfType<TapGestureRecognizer>().ToList().ForEach(g => g.SendTapped(node.Tappable));
             else if (node.Owner is ListView list && node.Group >= 0)
@@ -451,27 +476,47 @@ namespace PelreRio.Host
         /// Types <paramref name="text"/> into the Entry, Editor or SearchBar with that x:Name or placeholder, else into the
         /// first one inside the view with that x:Name or Placeholder (the app's entry components): it gets the focus, its
         /// text is replaced (cut at MaxLength, as the keyboard does), and it loses the focus. A Picker (by its component's
-        /// TitleText) gets the item showing <paramref name="text"/> selected, as a tap in its list would.
+        /// TitleText) gets the item showing <paramref name="text"/> selected, as a tap in its list would. A DatePicker (by the
+        /// date it shows) gets the date <paramref name="text"/> (dd/MM/yyyy), as its calendar would.
         /// </summary>
         public void Type(string target, string text)
         {
             CheckMainThread();
-            var inputs = Nodes().Select(n => n.Element).Where(e => e is InputView || e is SearchBar || e is Picker).Cast<VisualElement>().ToList();
-            var input = inputs.FirstOrDefault(e => Same(e.StyleId, target) || Same(PlaceholderOf(e), target))
-                ?? inputs.FirstOrDefault(e => Ancestors(e).Any(a => Same(a.StyleId, target) || Same(PlaceholderOf(a), target)))
-                ?? inputs.FirstOrDefault(e => Same(NameOf(e), target))
-                ?? throw new CommandException($"no entry is named or shows \"{target}\"");
+            var input = FindInput(target);
             if (!input.IsEnabled || (input as InputView)?.IsReadOnly == true)
                 throw new CommandException($"entry \"{target}\" is disabled");
             input.SetValue(VisualElement.IsFocusedPropertyKey, true);
             if (input is Picker picker)
                 picker.SelectedIndex = picker.Items.IndexOf(picker.Items.FirstOrDefault(i => Same(i, text))
                     ?? throw new CommandException($"the picker has no \"{text}\": {string.Join(", ", picker.Items)}"));
+            else if (input is DatePicker date)
+                date.Date = DateTime.ParseExact(text, "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
             else if (input is InputView view)
                 view.Text = view.MaxLength >= 0 && text.Length > view.MaxLength ? text.Substring(0, view.MaxLength) : text;
             else
                 ((SearchBar)input).Text = text;
             input.SetValue(VisualElement.IsFocusedPropertyKey, false);
+            Settle();
+        }
+
+        VisualElement FindInput(string target)
+        {
+            var inputs = Nodes().Select(n => n.Element).Where(e => e is InputView || e is SearchBar || e is Picker || e is DatePicker).Cast<VisualElement>().ToList();
+            return inputs.FirstOrDefault(e => Same(e.StyleId, target) || Same(PlaceholderOf(e), target))
+                ?? inputs.FirstOrDefault(e => Ancestors(e).Any(a => Same(a.StyleId, target) || Same(PlaceholderOf(a), target)))
+                ?? inputs.FirstOrDefault(e => Same(NameOf(e), target))
+                ?? inputs.FirstOrDefault(e => e is DatePicker d && Same(d.Date.ToString("dd/MM/yyyy"), target))
+                ?? throw new CommandException($"no entry is named or shows \"{target}\"");
+        }
+
+        /// <summary>The keyboard's return key in the Entry that <see cref="Type"/> would type into: Completed and its
+        /// ReturnCommand.</summary>
+        public void Enter(string target)
+        {
+            CheckMainThread();
+            if (!(FindInput(target) is Entry entry) || !entry.IsEnabled)
+                throw new CommandException($"no enabled entry \"{target}\" to press return in");
+            ((IEntryController)entry).SendCompleted();
             Settle();
         }
 
@@ -507,7 +552,8 @@ namespace PelreRio.Host
             CheckMainThread();
             var main = Application.Current?.MainPage ?? throw new CommandException("no main page");
             var modal = main.Navigation.ModalStack.LastOrDefault();
-            if (modal != null && !modal.SendBackButtonPressed())
+            // A page that closed itself on back (as popups do) is not popped twice.
+            if (modal != null && !modal.SendBackButtonPressed() && main.Navigation.ModalStack.LastOrDefault() == modal)
                 main.Navigation.PopModalAsync();
             else if (modal == null && !main.SendBackButtonPressed())
                 StandIn.Record("back: nothing to go back to (the app would close)");

@@ -225,6 +225,8 @@ namespace PelreRio.Host
 
         #region Renderers' part
 
+        bool _creatingContent;
+
         /// <summary>
         /// What renderers do as the app navigates: enable the main page, create the current ShellContent's page, enable
         /// the pages on the stacks. Runs after each piece of main-thread work and on each Shell navigation.
@@ -245,7 +247,14 @@ namespace PelreRio.Host
             var pages = new List<Page> { main };
             if (main is Shell current && current.CurrentItem?.CurrentItem is ShellSection section)
             {
-                pages.Add(((IShellContentController)section.CurrentItem)?.GetOrCreateContent());
+                // A page being created may already navigate (a popup from its view model's constructor): it is not
+                // created a second time meanwhile.
+                if (!_creatingContent)
+                {
+                    _creatingContent = true;
+                    try { pages.Add(((IShellContentController)section.CurrentItem)?.GetOrCreateContent()); }
+                    finally { _creatingContent = false; }
+                }
                 pages.AddRange(section.Stack);
             }
             pages.AddRange(main.Navigation.NavigationStack);
@@ -426,7 +435,30 @@ namespace PelreRio.Host
         public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) =>
             throw new NotSupportedException("The headless host loads no images from the network.");
 
-        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException("The headless host has no isolated storage.");
+        /// <summary>The app's isolated storage (Forms keeps its image cache there): a folder in the device's cache directory.</summary>
+        public IIsolatedStorageFile GetUserStoreForApplication() => new IsolatedStore(Path.Combine(StandIn.CacheDirectory, "isolated"));
+
+        sealed class IsolatedStore : IIsolatedStorageFile
+        {
+            readonly string _root;
+
+            public IsolatedStore(string root) => _root = root;
+
+            string Full(string path) => Path.Combine(_root, path);
+
+            public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(Full(path)));
+
+            public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Full(path)));
+
+            public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Full(path)));
+
+            public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(Full(path))));
+
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => OpenFileAsync(path, mode, access, FileShare.Read);
+
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) =>
+                Task.FromResult<Stream>(new FileStream(Full(path), mode, access, share));
+        }
 
         public void OpenUriAction(Uri uri) => StandIn.Record("open uri: " + uri);
 

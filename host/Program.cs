@@ -4,7 +4,7 @@ namespace PelreRio.Host
 {
     /// <summary>
     /// Runs the app headless: the first screen, then one command per line from standard input until it ends, the screen
-    /// after each. Commands: show; tap TEXT-OR-NAME; type NAME-OR-PLACEHOLDER TEXT; go ROUTE; back; answer TEXT;
+    /// after each. Commands: show; tap TEXT-OR-NAME; type NAME-OR-PLACEHOLDER TEXT; enter NAME-OR-PLACEHOLDER (the return key); go ROUTE; back; answer TEXT;
     /// browse URL. The API is the app's default, or PELRERIO_API_URL.
     /// </summary>
     public static class Program

@@ -219,9 +219,8 @@ namespace PelreRio
             OpenMenuItemCommand = new SandboxedCommand<string>(OpenMenuItem);
 
             // Started only after routes, BindingContext, services and the initial property values
-            // are set, since the navigation it performs depends on all of them; posted to the main
-            // thread so it runs once this shell is the MainPage that Shell.Current returns.
-            Device.BeginInvokeOnMainThread(() => SandboxedNotifyTask.Create(() => InitializeAsync()));
+            // are set, since the navigation it performs depends on all of them.
+            SandboxedNotifyTask.Create(() => InitializeAsync());
             SetVersionLabel();
         }
 

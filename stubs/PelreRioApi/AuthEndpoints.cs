@@ -1,6 +1,6 @@
 namespace PelreRioApi
 {
-    /// <summary>/authentication/v1: sign-up, e-mail confirmation, login and password reset.</summary>
+    /// <summary>/authentication/v1: sign-up, e-mail confirmation, login, password reset and change.</summary>
     public static class AuthEndpoints
     {
         private const string TokenAlphabet = "ABCDEFGHJKLMNPQRSTUVWXYZ23456789";
@@ -57,6 +57,17 @@ namespace PelreRioApi
                 Store.SetPassword(user, body.Password);
                 user.ResetToken = null;
                 return Json.Login(user);
+            }));
+
+            app.MapPost("/authentication/v1/password-change", (string userId, PasswordChangeRequest body) => store.Run(() =>
+            {
+                var user = store.UserById(userId);
+                if (!Store.CheckPassword(user, body.OldPassword))
+                    throw ApiError.BadRequest("La contraseña actual es incorrecta");
+                if (string.IsNullOrWhiteSpace(body.NewPassword) || body.NewPassword.Length < 6)
+                    throw ApiError.BadRequest("La contraseña debe tener al menos 6 caracteres");
+                Store.SetPassword(user, body.NewPassword);
+                return true;
             }));
         }
 

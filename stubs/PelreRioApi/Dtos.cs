@@ -11,6 +11,8 @@ namespace PelreRioApi
 
     public sealed record ResetUserPasswordRequest(string Email, string Password, string PasswordResetToken);
 
+    public sealed record PasswordChangeRequest(string OldPassword, string NewPassword);
+
     public sealed record SendMoneyRequest(string ContactIdTo, decimal Amount, string Concept);
 
     public sealed record AcceptSendMoneyRequest(string MovementReferenceCode, bool Accept);

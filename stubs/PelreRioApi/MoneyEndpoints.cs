@@ -71,12 +71,13 @@ namespace PelreRioApi
                 return new { movement.Date, movement.ReferenceCode };
             }));
 
-            // A request is stored from the requester to the payer (ContactIdTo), as the pending
-            // screens read it: the payer sees it among the ones to approve.
+            // A request is stored as the money would go, from the payer (ContactIdTo) to the
+            // requester, as the pending screens read it: the payer sees it among the ones to send,
+            // with accept and reject; the requester among the ones to receive.
             app.MapPost("/transactions/v1/request-money", (string userId, SendMoneyRequest body) => store.Run(() =>
             {
                 var (requester, payer, amount) = CheckParties(store, userId, body);
-                var movement = AddMovement(store, requester, payer, amount, amount, body.Concept, RequestType, "Pending");
+                var movement = AddMovement(store, payer, requester, amount, amount, body.Concept, RequestType, "Pending");
                 store.Notify(payer, "Te pidieron dinero", $"{requester.FullName} te pidió USD {amount.ToString("0.00", CultureInfo.InvariantCulture)}", movement.ReferenceCode);
                 return new { movement.Date, movement.ReferenceCode };
             }));
@@ -85,8 +86,8 @@ namespace PelreRioApi
             {
                 var request = store.Movements.FirstOrDefault(m => m.ReferenceCode == body.MovementReferenceCode && m.State == "Pending")
                     ?? throw ApiError.BadRequest("No hay un pedido pendiente con esa referencia");
-                var requester = store.Users.First(u => u.Id == request.FromId);
-                var payer = store.Users.First(u => u.Id == request.ToId);
+                var requester = store.Users.First(u => u.Id == request.ToId);
+                var payer = store.Users.First(u => u.Id == request.FromId);
                 if (!body.Accept)
                 {
                     request.State = "Rejected";
@@ -112,7 +113,7 @@ namespace PelreRioApi
             app.MapGet("/transactions/v1/quantity-pending-movements", (string userId) => store.Run(() =>
             {
                 var user = store.UserById(userId);
-                return store.Movements.Count(m => m.State == "Pending" && m.ToId == user.Id);
+                return store.Movements.Count(m => m.State == "Pending" && m.FromId == user.Id);
             }));
 
             app.MapGet("/transactions/v1/transaction-new", (string userId, bool? allMovements, int? count) => store.Run(() =>

@@ -181,11 +181,12 @@ namespace PelreRioApi
                 new List<PriceTier> { new PriceTier(0m, 100000m, 3m) },
                 new List<PriceTier> { new PriceTier(0m, 100000m, 0m) }),
         };
+        // Codes of three digits: the app's code entry takes at most three, numeric.
         public List<Advisor> Advisors { get; } = new List<Advisor>
         {
-            new Advisor("1", "Lucía", "Fernández", "LF1001"),
-            new Advisor("2", "Martín", "Gómez", "MG1002"),
-            new Advisor("3", "Sofía", "Herrera", "SH1003"),
+            new Advisor("1", "Lucía", "Fernández", "101"),
+            new Advisor("2", "Martín", "Gómez", "102"),
+            new Advisor("3", "Sofía", "Herrera", "103"),
         };
         public List<(string Name, int PaymentMethodId)> PaymentMethods { get; } = new List<(string, int)> { ("VISA", 1), ("MASTERCARD", 2), ("AMEX", 3), ("DEBIN", 4) };
         public List<CategorySeed> Categories { get; } = new List<CategorySeed>

@@ -3,6 +3,7 @@
 // them; popping only ever removes PopupPages from the top of the modal stack.
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using Rg.Plugins.Popup.Contracts;
 using Rg.Plugins.Popup.Pages;
@@ -40,7 +41,21 @@ namespace Rg.Plugins.Popup.Services
                 {
                     throw new ArgumentNullException(nameof(page));
                 }
-                await Navigation.PushModalAsync(page, animate);
+                // Rg draws popups over the app's window, so the page under a popup neither disappears nor
+                // reappears. Forms' Shell would tell the page it disappears when the first modal page goes on
+                // (and appears when the last goes off); marking that page as not shown meanwhile skips both.
+                var item = Navigation.ModalStack.Count == 0 ? (Application.Current.MainPage as Shell)?.CurrentPage : null;
+                var shown = item == null ? null : typeof(Page).GetField("_hasAppeared", BindingFlags.NonPublic | BindingFlags.Instance);
+                var wasShown = shown?.GetValue(item);
+                shown?.SetValue(item, false);
+                try
+                {
+                    await Navigation.PushModalAsync(page, animate);
+                }
+                finally
+                {
+                    shown?.SetValue(item, wasShown);
+                }
             }
 
             public async Task PopAsync(bool animate = true)

@@ -155,6 +155,8 @@ namespace Xamarin.Essentials
         {
             if (uri == null)
                 throw new ArgumentNullException(nameof(uri));
+            if (StandIn.NoAppFor.Contains(uri.Scheme))
+                throw new InvalidOperationException("No activity found to handle " + uri.OriginalString);
             StandIn.LastLaunched = uri.OriginalString;
             StandIn.Record("launcher: " + uri.OriginalString);
             return Task.CompletedTask;

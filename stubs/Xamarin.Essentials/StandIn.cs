@@ -50,6 +50,9 @@ namespace Xamarin.Essentials
         public static string LastBrowsed { get; set; }
         public static string ClipboardText { get; set; }
 
+        /// <summary>URI schemes no installed app opens (e.g. "mailto"): the launcher fails on them, as Android does.</summary>
+        public static HashSet<string> NoAppFor { get; } = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+
         public static void SetPermission<TPermission>(PermissionStatus status) where TPermission : Permissions.BasePermission
         {
             PermissionStatuses[typeof(TPermission)] = status;
@@ -126,6 +129,7 @@ namespace Xamarin.Essentials
             LastLaunched = null;
             LastBrowsed = null;
             ClipboardText = null;
+            NoAppFor.Clear();
         }
     }
 }

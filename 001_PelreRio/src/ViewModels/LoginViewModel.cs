@@ -56,8 +56,6 @@ namespace PelreRio.ViewModels
             RegisterWithFacebookCommand = new SandboxedCommand(RegisterWithFacebook);
             RegisterWithGoogleCommand = new SandboxedCommand(RegisterWithGoogle);
             RegisterWithAppleCommand = new SandboxedCommand(RegisterWithApple);
-
-            _googleService.OnLogin += FinishGoogleLogIn;
         }
 
         #region -- Public properties --
@@ -300,6 +298,9 @@ namespace PelreRio.ViewModels
             {
                 _googleService.Logout();
             }
+            // Subscribed per sign-in, as for Facebook: the client is a singleton that outlives this
+            // view model, so a login page built later must not leave this one answering too.
+            _googleService.OnLogin += FinishGoogleLogIn;
             await _googleService.LoginAsync();
         }
 
@@ -375,6 +376,7 @@ namespace PelreRio.ViewModels
             }
             else
             {
+                _userDialogs.HideLoading();
                 await _userDialogs.AlertAsync("Canceled", "Apple SignIn", "OK");
             }
 
@@ -399,6 +401,12 @@ namespace PelreRio.ViewModels
 
         private async void FinishGoogleLogIn(object sender, GoogleClientResultEventArgs<GoogleUser> e)
         {
+            _googleService.OnLogin -= FinishGoogleLogIn;
+
+            // Only a completed sign-in goes on under the loading shown by RegisterWithGoogle.
+            if (e.Status != GoogleActionStatus.Completed)
+                _userDialogs.HideLoading();
+
             switch (e.Status)
             {
                 case GoogleActionStatus.Completed:

@@ -93,8 +93,8 @@ namespace PelreRio.Views
 
         private void DeleteButtonTapped(object sender, EventArgs e)
         {
-            // Trims the on-screen mask and the real PIN by one character each; FakePinCode is left
-            // untouched, so pinEntry.Text and FakePinCode can disagree until the next reset.
+            // Trims the on-screen mask and the real PIN by one character each; the mask's TwoWay
+            // binding carries the shorter text back to FakePinCode.
             pinEntry.Text = pinEntry.Text.Substring(0, pinEntry.Text.Length - 1);
             _vm.PinCode = _vm.PinCode.Substring(0, _vm.PinCode.Length - 1);
         }

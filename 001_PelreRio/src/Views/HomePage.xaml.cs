@@ -19,9 +19,7 @@ namespace PelreRio.Views
 
         public HomePage()
         {
-            System.Console.Error.WriteLine("DBG ctor");
             InitializeComponent();
-            System.Console.Error.WriteLine("DBG init");
             MovementsView.ItemTemplate = CreateMovementItemTemplate();
             OutStandingBenefitsView.ItemTemplate = CreateOutstandingBenefitTemplate();
             _vm = new HomeViewModel(
@@ -36,7 +34,6 @@ namespace PelreRio.Views
                 TypeLocator.Resolve<IAppSettings>(),
                 TypeLocator.Resolve<Acr.UserDialogs.IUserDialogs>()
                 );
-            System.Console.Error.WriteLine("DBG vm");
             BindingContext = _vm;
             _vm.Title = "HomePage";
             RegisterMessages();

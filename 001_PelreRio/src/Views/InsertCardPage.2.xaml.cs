@@ -181,6 +181,7 @@ namespace PelreRio.Views
             cardNumberEntry.SetValue(CustomDarkEntryComponent.PlaceholderTextProperty, AppResources.CardNumber);
             cardNumberEntry.SetValue(CustomDarkEntryComponent.MaxLenghtProperty, 19);
             cardNumberEntry.SetBinding(CustomDarkEntryComponent.EntryTextProperty, "CardNumber");
+            cardNumberEntry.SetBinding(CustomDarkEntryComponent.ErrorTextProperty, "Errors[CardNumber]");
             cardNumberEntry.SetBinding(CustomDarkEntryComponent.HasErrorsProperty, new Binding("Errors[CardNumber]", converter: isNotNullOrEmpty));
             cardNumberEntry.Behaviors.Add(new MaskedBehavior { Mask = "XXXX XXXX XXXX XXXX" });
             PlaceInGrid(formGrid, cardNumberEntry, 0, 0, 2);
@@ -192,6 +193,7 @@ namespace PelreRio.Views
             };
             fourthLineCodeEntry.SetValue(CustomDarkEntryComponent.PlaceholderTextProperty, AppResources.FourthLineCode);
             fourthLineCodeEntry.SetBinding(CustomDarkEntryComponent.EntryTextProperty, "FourthLineCode");
+            fourthLineCodeEntry.SetBinding(CustomDarkEntryComponent.ErrorTextProperty, "Errors[FourthLineCode]");
             fourthLineCodeEntry.SetBinding(CustomDarkEntryComponent.HasErrorsProperty, new Binding("Errors[FourthLineCode]", converter: isNotNullOrEmpty));
             fourthLineCodeEntry.SetValue(CustomDarkEntryComponent.MaxLenghtProperty, 10);
             PlaceInGrid(formGrid, fourthLineCodeEntry, 1, 0, 2);

@@ -62,8 +62,7 @@ namespace PelreRio.Views
         }
         
         /// <summary>
-        /// The XAML also binds RegisterWithAppleCommand, so this handler and the binding may both
-        /// fire for one tap.
+        /// The Apple button's tap runs RegisterWithAppleCommand only through this handler.
         /// </summary>
         private void AppleSignInButton_SignIn(object sender, System.EventArgs e)
         {

@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using System.Net.Http.Json;
+using System.Text.Json;
 using PelreRio.Tests.Support;
 using PelreRioApi;
 using Xamarin.Essentials;
@@ -19,7 +21,7 @@ namespace PelreRio.Tests.Card
             return user;
         }
 
-        public static AppSession SignedIn(User user, Action arrange = null) => AppSession.Start(() =>
+        public static AppSession SignedIn(User user) => AppSession.Start(() =>
         {
             Preferences.Set("IsFirstUse", false);
             Preferences.Set("IsLoggedIn", true);
@@ -29,10 +31,9 @@ namespace PelreRio.Tests.Card
             Preferences.Set("UserEmail", user.Email);
             Preferences.Set("UserIdNumber", user.NationalIdentifier);
             Preferences.Set("OnBoardingStatus", user.OnboardingStatus);
-            arrange?.Invoke();
         });
 
-        /// <summary>A user holding a virtual card issued through the API, as job 27 leaves it.</summary>
+        /// <summary>The user's virtual card, as job 27 leaves it.</summary>
         public static PelreRioApi.Card WithVirtualCard(User user)
         {
             var card = CardEndpoints.Issue(ApiServer.Store, user.Id, virtualCard: true);
@@ -41,5 +42,26 @@ namespace PelreRio.Tests.Card
         }
 
         public static PelreRioApi.Card CardOf(User user) => ApiServer.Store.Cards.Single(c => c.Id == user.CardId);
+
+        /// <summary>An unnamed physical card handed out by the issuer (the stand-in's test call): its PAN and fourth-line code.</summary>
+        public static (string Pan, string FourthLineCode) UnnamedCard()
+        {
+            using var http = ApiServer.Http;
+            var body = http.PostAsync("/test/issuer/unnamed-card", null).Result.Content.ReadAsStringAsync().Result;
+            var data = JsonDocument.Parse(body).RootElement.GetProperty("Data");
+            return (data.GetProperty("pan").GetString(), data.GetProperty("fourthLineCode").GetString());
+        }
+
+        /// <summary>A delivery ordered through the API, as the order form sends it; delivered when asked.</summary>
+        public static ShippingOrder Order(User user, bool delivered)
+        {
+            using var http = ApiServer.Http;
+            http.PostAsJsonAsync("/card/v1/pedidos-ya/create-order-new", new { UserId = user.Id.ToString(), AddressStreet = "Florida 100", City = "Buenos Aires" })
+                .Result.EnsureSuccessStatusCode();
+            var order = ApiServer.Store.Orders.Last(o => o.UserId == user.Id);
+            if (delivered)
+                http.PostAsync("/card/v1/pedidos-ya/confirm-delivery?shippingIdentifier=" + order.Id, null).Result.EnsureSuccessStatusCode();
+            return order;
+        }
     }
 }

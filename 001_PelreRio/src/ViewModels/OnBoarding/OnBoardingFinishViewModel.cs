@@ -343,8 +343,7 @@ namespace PelreRio.ViewModels.OnBoarding
             OnboardingObject.Cuit = Cuit;
             OnboardingObject.IsPep = IsPep;
             OnboardingObject.IsObligedSubject = IsObligedSubject;
-            // SelectedActivity starts as an empty Profession, not null, so Name can be read even
-            // when nothing was picked.
+            // ValidateAll has made sure an activity was picked, so SelectedActivity is set here.
             OnboardingObject.ProfessionalActivity = SelectedActivity.Name;
             OnboardingObject.OperationObject = SelectedOperation;
             OnboardingObject.RegisteredVatPayer = IsRegisteredVatPayer;
@@ -396,7 +395,7 @@ namespace PelreRio.ViewModels.OnBoarding
                 }
             }
 
-            if (string.IsNullOrEmpty(SelectedActivity.Name))
+            if (string.IsNullOrEmpty(SelectedActivity?.Name))
             {
                 Errors.Add("SelectedActivity", Languages.AppResources.YouMustSelectAProfessionalActivity);
             }

@@ -96,9 +96,12 @@ namespace PelreRio.ViewModels.Card.Pin
         private async Task GeneratePin()
         {
             // After a success the success stack stays shown, so pressing the command again
-            // navigates back first and then checks and sends the PIN again.
+            // navigates back to the card, without sending the PIN again.
             if (this.ShowSuccesStack)
+            {
                 await this.GoBack();
+                return;
+            }
             // A PIN is accepted only if it is non-null and at least 4 characters long; no upper
             // limit and no digit check are applied here.
             if (this.Pin == null || (this.Pin != null ? this.Pin.Length : 0) < 4)

@@ -1,0 +1,43 @@
+using System;
+using PelreRio.Tests.Support;
+using PelreRioApi;
+using Xamarin.Essentials;
+
+namespace PelreRio.Tests.Routes
+{
+    /// <summary>
+    /// An approved user with a card and dollars, and the app started signed in as that user, past the purchase
+    /// disclaimer, on home.
+    /// </summary>
+    internal static class RouteApp
+    {
+        public static User UserWithCard(decimal usd = 500m)
+        {
+            var user = ApiServer.CreateUser($"route{Guid.NewGuid():N}@test.ar", approved: true);
+            user.NationalIdentifier = (31000000 + user.Id).ToString();
+            user.Usd = usd;
+            user.CardId = CardEndpoints.Issue(ApiServer.Store, user.Id, virtualCard: true).Id;
+            return user;
+        }
+
+        /// <summary>The Macro gateway approves the user's next card payment (the stand-in's test-only call).</summary>
+        public static void ApproveNextMacroPayment(User user)
+        {
+            using var http = ApiServer.Http;
+            http.PostAsync($"/test/macro/{user.Id}/approve-next", null).GetAwaiter().GetResult().EnsureSuccessStatusCode();
+        }
+
+        public static AppSession SignedIn(User user) => AppSession.Start(() =>
+        {
+            Preferences.Set("IsFirstUse", false);
+            Preferences.Set("IsLoggedIn", true);
+            Preferences.Set("PurchaseDisclamerAcepted", true);
+            Preferences.Set("UserId", user.Id.ToString());
+            Preferences.Set("UserName", user.FullName);
+            Preferences.Set("UserEmail", user.Email);
+            Preferences.Set("UserIdNumber", user.NationalIdentifier);
+            Preferences.Set("OnBoardingStatus", user.OnboardingStatus);
+            Preferences.Set("NewCardId", user.CardId.ToString());
+        });
+    }
+}
