@@ -49,9 +49,13 @@ namespace PelreRio.Tests.Benefits
 
         public static string PageName(this AppSession app) => app.Platform.CurrentPage?.GetType().Name;
 
-        /// <summary>The pins the map on the screen shows, "label (address)".</summary>
-        public static List<string> Pins(this AppSession app) =>
-            app.Platform.Nodes().Where(n => n.Kind == "pin").Select(n => n.Text).ToList();
+        /// <summary>The pins the map on the screen shows, "label (address)", once the screen has settled again (they come
+        /// with the answer to the map's own request).</summary>
+        public static List<string> Pins(this AppSession app)
+        {
+            app.Do("show");
+            return app.Platform.Nodes().Where(n => n.Kind == "pin").Select(n => n.Text).ToList();
+        }
 
         public static List<PelreRioApi.Coupon> CouponsOf(User user) =>
             ApiServer.Store.Coupons.Where(c => c.UserId == user.Id).ToList();
