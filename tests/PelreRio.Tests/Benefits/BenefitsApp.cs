@@ -23,14 +23,8 @@ namespace PelreRio.Tests.Benefits
             return user;
         }
 
-        public static AppSession SignedIn(User user, Action arrange = null) => AppSession.Start(() =>
+        public static AppSession SignedIn(User user, Action arrange = null) => AppSession.SignedIn(user, () =>
         {
-            Preferences.Set("IsFirstUse", false);
-            Preferences.Set("IsLoggedIn", true);
-            Preferences.Set("PurchaseDisclamerAcepted", true);
-            Preferences.Set("UserId", user.Id.ToString());
-            Preferences.Set("UserName", user.FullName);
-            Preferences.Set("UserEmail", user.Email);
             Preferences.Set("UserPhoneNumber", user.PhoneNumber);
             arrange?.Invoke();
         });

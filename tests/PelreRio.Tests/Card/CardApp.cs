@@ -21,14 +21,8 @@ namespace PelreRio.Tests.Card
             return user;
         }
 
-        public static AppSession SignedIn(User user) => AppSession.Start(() =>
+        public static AppSession SignedIn(User user) => AppSession.SignedIn(user, () =>
         {
-            Preferences.Set("IsFirstUse", false);
-            Preferences.Set("IsLoggedIn", true);
-            Preferences.Set("PurchaseDisclamerAcepted", true);
-            Preferences.Set("UserId", user.Id.ToString());
-            Preferences.Set("UserName", user.FullName);
-            Preferences.Set("UserEmail", user.Email);
             Preferences.Set("UserIdNumber", user.NationalIdentifier);
             Preferences.Set("OnBoardingStatus", user.OnboardingStatus);
         });

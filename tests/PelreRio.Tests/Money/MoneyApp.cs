@@ -25,14 +25,8 @@ namespace PelreRio.Tests.Money
         public static AppSession SignedIn(User user, params User[] contacts) => Start(user, null, contacts);
 
         /// <summary>As <see cref="SignedIn"/>, then <paramref name="more"/> arranges the device further.</summary>
-        public static AppSession Start(User user, Action more, params User[] contacts) => AppSession.Start(() =>
+        public static AppSession Start(User user, Action more, params User[] contacts) => AppSession.SignedIn(user, () =>
         {
-            Preferences.Set("IsFirstUse", false);
-            Preferences.Set("IsLoggedIn", true);
-            Preferences.Set("PurchaseDisclamerAcepted", true);
-            Preferences.Set("UserId", user.Id.ToString());
-            Preferences.Set("UserName", user.FullName);
-            Preferences.Set("UserEmail", user.Email);
             Preferences.Set("UserIdNumber", user.NationalIdentifier);
             foreach (var contact in contacts)
                 StandIn.Contacts.Add(new Contact { GivenName = contact.Name, FamilyName = contact.LastName, Emails = { new ContactEmail(contact.Email) } });

@@ -25,14 +25,8 @@ namespace PelreRio.Tests.Onboarding
 
         public static string NationalId(User user) => (31000000 + user.Id).ToString();
 
-        public static AppSession SignedIn(User user, Action arrange = null) => AppSession.Start(() =>
+        public static AppSession SignedIn(User user, Action arrange = null) => AppSession.SignedIn(user, () =>
         {
-            Preferences.Set("IsFirstUse", false);
-            Preferences.Set("IsLoggedIn", true);
-            Preferences.Set("PurchaseDisclamerAcepted", true);
-            Preferences.Set("UserId", user.Id.ToString());
-            Preferences.Set("UserName", user.FullName);
-            Preferences.Set("UserEmail", user.Email);
             Preferences.Set("UserPhoneNumber", user.PhoneNumber);
             Preferences.Set("OnBoardingStatus", user.OnboardingStatus);
             arrange?.Invoke();

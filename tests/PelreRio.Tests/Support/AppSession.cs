@@ -86,6 +86,20 @@ namespace PelreRio.Tests.Support
         }
 
         /// <summary>
+        /// Starts the app past the walkthrough, login and purchase disclaimer for this user; arrange sets more.
+        /// </summary>
+        public static AppSession SignedIn(User user, Action arrange = null) => Start(() =>
+        {
+            Preferences.Set("IsFirstUse", false);
+            Preferences.Set("IsLoggedIn", true);
+            Preferences.Set("PurchaseDisclamerAcepted", true);
+            Preferences.Set("UserId", user.Id.ToString());
+            Preferences.Set("UserName", user.FullName);
+            Preferences.Set("UserEmail", user.Email);
+            arrange?.Invoke();
+        });
+
+        /// <summary>
         /// Runs one host command (show, tap, type, go, back, answer, browse) and returns the screen printed after it.
         /// </summary>
         public string Do(string command) => Platform.Execute(command);
