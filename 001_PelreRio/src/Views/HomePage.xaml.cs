@@ -104,14 +104,14 @@ namespace PelreRio.Views
         private void StartTimer()
         {
             NewsTimer = new System.Timers.Timer();
-            NewsTimer.Elapsed += new System.Timers.ElapsedEventHandler(OnTimedEvent);
+            NewsTimer.Elapsed += (source, e) => Device.BeginInvokeOnMainThread(() => OnTimedEvent(source, e));
             NewsTimer.Interval = 4000;
             NewsTimer.Enabled = true;
         }
         private async void OnTimedEvent(Object source, System.Timers.ElapsedEventArgs e)
         {
-            // Timer callbacks run off the UI thread, and the animations are started from that
-            // thread.
+            // Timer callbacks run off the UI thread, so each is posted to it: the animations and
+            // MessagingCenter are not safe to use from another thread.
             await Task.WhenAll(
                       newsBanner.TranslateTo(-100, 0, 500),
                       newsBanner.FadeTo(0, 300)
