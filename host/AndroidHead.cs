@@ -13,6 +13,7 @@ using PelreRio.Services;
 using PelreRio.Services.FireBase;
 using PelreRio.Services.Logger;
 using Plugin.FacebookClient;
+using Plugin.Fingerprint;
 using Plugin.GoogleClient;
 using Plugin.GoogleClient.Shared;
 using Xamarin.Essentials;
@@ -28,12 +29,17 @@ namespace PelreRio.Host
     /// PELRERIO_CONTACTS (a list of Xamarin.Essentials Contacts) fills the device's address book.
     /// PELRERIO_PERMISSIONS ({"LocationWhenInUse":"Denied"}) sets the user's answers to permission requests;
     /// PELRERIO_NO_APP_FOR (["mailto"]) lists the URI schemes no installed app opens.
+    /// PELRERIO_FINGERPRINT ({"Sensor":"Fingerprint","NextResult":"Failed"}) sets the fingerprint sensor and its scans'
+    /// result; PELRERIO_PLACE (a Xamarin.Essentials Placemark with its Location) sets where the device is and its address.
     /// </summary>
     public static class AndroidHead
     {
-        /// <summary>Registers the head's services, starts the platform and the app, and settles on the first screen.</summary>
-        public static HeadlessPlatform Start()
+        /// <summary>Registers the head's services, starts the platform and the app, and settles on the first screen. With
+        /// <paramref name="stateDirectory"/>, the device keeps its state there between runs.</summary>
+        public static HeadlessPlatform Start(string stateDirectory = null)
         {
+            if (stateDirectory != null)
+                StandIn.KeepStateIn(stateDirectory);
             var platform = HeadlessPlatform.Start(() =>
             {
                 RegisterServices();
@@ -58,6 +64,13 @@ namespace PelreRio.Host
             foreach (var permission in FromEnvironment<Dictionary<string, PermissionStatus>>("PELRERIO_PERMISSIONS") ?? new Dictionary<string, PermissionStatus>())
                 StandIn.PermissionStatuses[typeof(Permissions).GetNestedType(permission.Key) ?? throw new ArgumentException("no permission " + permission.Key)] = permission.Value;
             StandIn.NoAppFor.UnionWith(FromEnvironment<List<string>>("PELRERIO_NO_APP_FOR") ?? new List<string>());
+            CrossFingerprint.Current = FromEnvironment<FingerprintStandIn>("PELRERIO_FINGERPRINT") ?? CrossFingerprint.Current;
+            if (FromEnvironment<Placemark>("PELRERIO_PLACE") is Placemark place)
+            {
+                StandIn.Location = place.Location;
+                StandIn.Placemarks.Clear();
+                StandIn.Placemarks.Add(place);
+            }
             UserDialogs.ToastShown -= OnToast;
             UserDialogs.ToastShown += OnToast;
         }

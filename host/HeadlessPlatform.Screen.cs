@@ -1,10 +1,12 @@
 using System;
 using System.Collections;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text;
+using System.Threading;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 
@@ -12,7 +14,7 @@ namespace PelreRio.Host
 {
     /// <summary>
     /// The screen and the touch: what the user sees of the current page, and the typed commands (tap, type, enter, go, back,
-    /// answer, browse) acting on it as a finger or the system would. Each command settles before it returns.
+    /// answer, browse, resume) acting on it as a finger or the system would. Each command settles before it returns.
     /// </summary>
     public sealed partial class HeadlessPlatform
     {
@@ -52,6 +54,10 @@ namespace PelreRio.Host
 
             public int Index { get; internal set; } = -1;
 
+            /// <summary>For a control with no x:Name and nothing else to tell it by (an empty tap area, a check box, a
+            /// switch): its number on the screen, "#1" on, to tap it by.</summary>
+            public int Number { get; internal set; }
+
             public override string ToString()
             {
                 var pad = new string(' ', Depth * 2);
@@ -59,7 +65,7 @@ namespace PelreRio.Host
                     return pad + Text;
                 if (Kind == "item")
                     return pad + "- " + Text;
-                return pad + "[" + Kind + (string.IsNullOrEmpty(Name) ? "" : " " + Name) + "]" + (string.IsNullOrEmpty(Text) ? "" : " " + Text);
+                return pad + "[" + Kind + (string.IsNullOrEmpty(Name) ? Number > 0 ? " #" + Number : "" : " " + Name) + "]" + (string.IsNullOrEmpty(Text) ? "" : " " + Text);
             }
         }
 
@@ -72,6 +78,9 @@ namespace PelreRio.Host
             var nodes = new List<ScreenNode>();
             if (CurrentPage != null)
                 Walk(CurrentPage, 0, nodes, null, null);
+            var number = 0;
+            foreach (var node in nodes.Where(n => string.IsNullOrEmpty(n.Name) && (n.Kind == "checkbox" || n.Kind == "switch" || (n.Kind == "tap" && string.IsNullOrEmpty(n.Text)))))
+                node.Number = ++number;
             return nodes;
         }
 
@@ -341,13 +350,34 @@ namespace PelreRio.Host
             }
         }
 
-        /// <summary>Prints the screen, then reads commands until the input ends, printing the screen after each.</summary>
+        /// <summary>Prints the screen, then reads commands until the input ends, printing the screen after each. While it
+        /// waits for a line the app keeps running (its timers, delays and answers), as on a device.</summary>
         public void RunConsole(TextReader input, TextWriter output)
         {
             output.Write(Execute("show"));
-            string line;
-            while ((line = input.ReadLine()) != null)
+            var lines = new BlockingCollection<string>();
+            new Thread(() =>
             {
+                for (var read = input.ReadLine(); read != null; read = input.ReadLine())
+                    lines.Add(read);
+                lines.CompleteAdding();
+            }) { IsBackground = true }.Start();
+            while (!lines.IsCompleted)
+            {
+                if (!lines.TryTake(out var line, 20))
+                {
+                    try
+                    {
+                        while (RunOne())
+                        {
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        output.WriteLine("! crash: " + ex);
+                    }
+                    continue;
+                }
                 if (line.Trim().Length == 0 || line.TrimStart().StartsWith("#", StringComparison.Ordinal))
                     continue;
                 output.WriteLine("> " + line.Trim());
@@ -356,7 +386,7 @@ namespace PelreRio.Host
             }
         }
 
-        /// <summary>Runs one typed command (show, tap, type, enter, go, back, answer, browse) and returns the screen after it,
+        /// <summary>Runs one typed command (show, tap, type, enter, go, back, answer, browse, resume) and returns the screen after it,
         /// with the error if it failed. A crash of the app is reported, not thrown.</summary>
         public string Execute(string line)
         {
@@ -397,8 +427,11 @@ namespace PelreRio.Host
                     case "browse":
                         Browse(rest);
                         break;
+                    case "resume":
+                        Resume();
+                        break;
                     default:
-                        error = "unknown command (show, tap, type, enter, go, back, answer, browse): " + parts[0];
+                        error = "unknown command (show, tap, type, enter, go, back, answer, browse, resume): " + parts[0];
                         break;
                 }
             }
@@ -410,7 +443,7 @@ namespace PelreRio.Host
         }
 
         /// <summary>
-        /// Taps what shows <paramref name="target"/> as its text or x:Name: a button, an image button, a view with a tap
+        /// Taps what shows <paramref name="target"/> as its text or x:Name (or its number, "#2"): a button, an image button, a view with a tap
         /// gesture (or a text in one), a switch or check box, a collection's item, then a toolbar item, a
         /// tab, a flyout item or menu item. Exact matches first, then ignoring case, then texts containing it.
         /// </summary>
@@ -418,7 +451,7 @@ namespace PelreRio.Host
         {
             CheckMainThread();
             var candidates = Nodes().Where(n => n.Kind != "list" && n.Kind != "webview" && n.Kind != "busy").ToList();
-            var node = candidates.FirstOrDefault(n => n.Name == target || n.Element.StyleId == target || Texts(n).Contains(target))
+            var node = candidates.FirstOrDefault(n => n.Name == target || n.Element.StyleId == target || Texts(n).Contains(target) || (n.Number > 0 && "#" + n.Number == target))
                 ?? candidates.FirstOrDefault(n => Same(n.Name, target) || Same(n.Element.StyleId, target) || Texts(n).Any(t => Same(t, target)))
                 ?? candidates.FirstOrDefault(n => (n.Text ?? "").IndexOf(target, StringComparison.OrdinalIgnoreCase) >= 0);
             var shell = Application.Current?.MainPage as Shell;
@@ -557,6 +590,16 @@ namespace PelreRio.Host
                 main.Navigation.PopModalAsync();
             else if (modal == null && !main.SendBackButtonPressed())
                 StandIn.Record("back: nothing to go back to (the app would close)");
+            Settle();
+        }
+
+        /// <summary>The app goes to the background and comes back, as when the user switches apps: OnSleep, then
+        /// OnResume.</summary>
+        public void Resume()
+        {
+            CheckMainThread();
+            Application.Current.SendSleep();
+            Application.Current.SendResume();
             Settle();
         }
 

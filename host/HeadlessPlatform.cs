@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
+using System.Text.Json;
 using System.Threading;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
@@ -20,7 +21,8 @@ namespace PelreRio.Host
     /// IPlatformServices, and the renderers' duties: creating the current Shell page, enabling pages, answering alert,
     /// action-sheet and prompt requests. The thread that calls <see cref="Start"/> (or <see cref="Init"/>) is the main
     /// thread: pump and drive the app only from it. Starting again gives a fresh app; Preferences, SecureStorage and
-    /// <see cref="SavedProperties"/> stay, as on the same device (StandIn.Reset() clears the device).
+    /// <see cref="SavedProperties"/> stay, as on the same device (StandIn.Reset() clears the device), and stay between
+    /// runs where StandIn.KeepStateIn keeps them.
     /// </summary>
     public sealed partial class HeadlessPlatform : SynchronizationContext, IPlatformServices, IDisposable
     {
@@ -41,7 +43,8 @@ namespace PelreRio.Host
         /// <summary>The running platform (the last one started).</summary>
         public static new HeadlessPlatform Current { get; private set; }
 
-        /// <summary>Application.Properties as the app saved them; kept across restarts in one process.</summary>
+        /// <summary>Application.Properties as the app saved them; kept across restarts in one process, and in the file
+        /// properties.json of <see cref="StandIn.StateDirectory"/> when the device's state is kept between runs.</summary>
         public static Dictionary<string, object> SavedProperties { get; } = new Dictionary<string, object>();
 
         public Application App { get; private set; }
@@ -523,10 +526,14 @@ namespace PelreRio.Host
 
         public sealed class PropertiesStore : IDeserializer
         {
+            static string KeptFile => StandIn.StateDirectory == null ? null : Path.Combine(StandIn.StateDirectory, "properties.json");
+
             public Task<IDictionary<string, object>> DeserializePropertiesAsync()
             {
                 lock (SavedProperties)
                 {
+                    if (File.Exists(KeptFile))
+                        return Task.FromResult<IDictionary<string, object>>(StandIn.FromTyped(JsonSerializer.Deserialize<Dictionary<string, string[]>>(File.ReadAllText(KeptFile))));
                     return Task.FromResult<IDictionary<string, object>>(new Dictionary<string, object>(SavedProperties));
                 }
             }
@@ -538,6 +545,8 @@ namespace PelreRio.Host
                     SavedProperties.Clear();
                     foreach (var pair in properties)
                         SavedProperties[pair.Key] = pair.Value;
+                    if (KeptFile != null)
+                        File.WriteAllText(KeptFile, JsonSerializer.Serialize(StandIn.ToTyped(SavedProperties)));
                 }
                 return Task.CompletedTask;
             }

@@ -219,8 +219,9 @@ namespace PelreRio
             OpenMenuItemCommand = new SandboxedCommand<string>(OpenMenuItem);
 
             // Started only after routes, BindingContext, services and the initial property values
-            // are set, since the navigation it performs depends on all of them.
-            SandboxedNotifyTask.Create(() => InitializeAsync());
+            // are set, since the navigation it performs depends on all of them; posted, so it runs
+            // once the shell is the main page.
+            Device.BeginInvokeOnMainThread(() => SandboxedNotifyTask.Create(() => InitializeAsync()));
             SetVersionLabel();
         }
 

@@ -2,7 +2,10 @@
 // do. A host or a test sets the values before the app asks; Reset() gives a new device (defaults, empty stores).
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.Linq;
+using System.Text.Json;
 
 namespace Xamarin.Essentials
 {
@@ -82,9 +85,50 @@ namespace Xamarin.Essentials
             Logged?.Invoke(line);
         }
 
-        /// <summary>A new device: every value back to its default, empty stores, contacts and log.</summary>
+        /// <summary>The folder the device keeps its stores in between runs (the host sets it); null keeps them in memory.</summary>
+        public static string StateDirectory { get; private set; }
+
+        /// <summary>
+        /// Keeps Preferences and SecureStorage in <paramref name="directory"/>, starting from what an earlier run left
+        /// there, and puts the app's data and cache folders in it.
+        /// </summary>
+        public static void KeepStateIn(string directory)
+        {
+            StateDirectory = Directory.CreateDirectory(directory).FullName;
+            AppDataDirectory = Path.Combine(StateDirectory, "files");
+            CacheDirectory = Path.Combine(StateDirectory, "cache");
+            foreach (var store in Load<Dictionary<string, Dictionary<string, string[]>>>("preferences.json"))
+                foreach (var pair in FromTyped(store.Value))
+                    Preferences.Restore(pair.Key, pair.Value, store.Key);
+            foreach (var pair in Load<Dictionary<string, string>>("securestorage.json"))
+                SecureStorage.SetAsync(pair.Key, pair.Value);
+        }
+
+        /// <summary>Writes a kept store again after a change (nothing when the state is kept in memory).</summary>
+        internal static void Save(string file, object values)
+        {
+            if (StateDirectory != null)
+                File.WriteAllText(Path.Combine(StateDirectory, file), JsonSerializer.Serialize(values));
+        }
+
+        static T Load<T>(string file) where T : new()
+        {
+            var path = Path.Combine(StateDirectory, file);
+            return File.Exists(path) ? JsonSerializer.Deserialize<T>(File.ReadAllText(path)) : new T();
+        }
+
+        /// <summary>Values as kept in a file: key → [type, invariant text] (a DateTime as its binary form).</summary>
+        public static Dictionary<string, string[]> ToTyped(IDictionary<string, object> values) => values.ToDictionary(p => p.Key,
+            p => new[] { p.Value.GetType().FullName, Convert.ToString(p.Value is DateTime date ? date.ToBinary() : p.Value, CultureInfo.InvariantCulture) });
+
+        public static Dictionary<string, object> FromTyped(Dictionary<string, string[]> values) => values.ToDictionary(p => p.Key,
+            p => p.Value[0] == typeof(DateTime).FullName ? DateTime.FromBinary(long.Parse(p.Value[1], CultureInfo.InvariantCulture))
+                : Convert.ChangeType(p.Value[1], Type.GetType(p.Value[0]), CultureInfo.InvariantCulture));
+
+        /// <summary>A new device: every value back to its default, empty stores kept in memory, contacts and log.</summary>
         public static void Reset()
         {
+            StateDirectory = null;
             SetDefaults();
             Preferences.Clear();
             SecureStorage.RemoveAll();

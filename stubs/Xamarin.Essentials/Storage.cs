@@ -1,8 +1,10 @@
-// Device stand-in for Xamarin.Essentials: Preferences and SecureStorage in memory, VersionTracking, AppInfo and
-// FileSystem (a temp folder per process).
+// Device stand-in for Xamarin.Essentials: Preferences and SecureStorage in memory (also written to
+// StandIn.StateDirectory when the host keeps the device's state), VersionTracking, AppInfo and FileSystem (a temp folder
+// per process, or in StandIn.StateDirectory).
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
 
 namespace Xamarin.Essentials
@@ -41,6 +43,17 @@ namespace Xamarin.Essentials
                 else
                     Store(sharedName)[key] = value;
             }
+            Save();
+        }
+
+        internal static void Restore(string key, object value, string sharedName) => SetValue(key, value, sharedName);
+
+        static void Save()
+        {
+            lock (_lock)
+            {
+                StandIn.Save("preferences.json", _stores.ToDictionary(s => s.Key, s => StandIn.ToTyped(s.Value)));
+            }
         }
 
         public static bool ContainsKey(string key) => ContainsKey(key, null);
@@ -61,6 +74,7 @@ namespace Xamarin.Essentials
             {
                 Store(sharedName).Remove(key);
             }
+            Save();
         }
 
         public static void Clear() => Clear(null);
@@ -71,6 +85,7 @@ namespace Xamarin.Essentials
             {
                 Store(sharedName).Clear();
             }
+            Save();
         }
 
         public static string Get(string key, string defaultValue) => GetValue(key, defaultValue, null);
@@ -128,6 +143,7 @@ namespace Xamarin.Essentials
             lock (_lock)
             {
                 _values[key] = value;
+                StandIn.Save("securestorage.json", _values);
             }
             return Task.CompletedTask;
         }
@@ -136,7 +152,9 @@ namespace Xamarin.Essentials
         {
             lock (_lock)
             {
-                return _values.Remove(key);
+                var removed = _values.Remove(key);
+                StandIn.Save("securestorage.json", _values);
+                return removed;
             }
         }
 
@@ -145,6 +163,7 @@ namespace Xamarin.Essentials
             lock (_lock)
             {
                 _values.Clear();
+                StandIn.Save("securestorage.json", _values);
             }
         }
     }

@@ -19,9 +19,6 @@ namespace PelreRio.Sandbox
         {
             try
             {
-                // Starts after the caller returns, so work begun in a constructor (the shell's first
-                // navigation) runs once the page is in place.
-                await Task.Yield();
                 await task();
             }
             catch (Exception ex)

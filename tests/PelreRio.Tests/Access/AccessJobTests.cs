@@ -202,9 +202,10 @@ namespace PelreRio.Tests.Access
 
             foreach (var digit in "1357")
                 app.Do("tap " + digit);
+            Assert.Contains(PelreRio.Languages.AppResources.YouCanChangeYourPinForANewOneHereRememberThatThePinIs_, app.Do("show"));
             app.Do("type \"Enter pin\" 2468");
             app.Do("type \"Confirm pin\" 2468");
-            Assert.Contains("toast: PIN seteado correctamente.", app.Do("tap Create pin"));
+            Assert.Contains("toast: PIN seteado correctamente.", app.Do("tap Change pin"));
 
             Assert.IsType<ConfigPage>(app.Platform.CurrentPage);
             Assert.Equal("2468", AccessApp.StoredPin);
@@ -252,6 +253,9 @@ namespace PelreRio.Tests.Access
 
             app.Do("tap generalNotificationsSwitch");
             Assert.Contains(ApiServer.Store.Subscriptions, s => s.UserId == user.Id);
+
+            // A page opened after the switch shows the Spanish texts.
+            Assert.Contains("Ingresá tu contraseña", app.Do("tap Change password"));
         }
 
         [Fact]

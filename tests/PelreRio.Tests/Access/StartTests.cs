@@ -34,6 +34,38 @@ namespace PelreRio.Tests.Access
         }
 
         [Fact]
+        public void ASecondStartOfTheKeptDeviceAsksForThePinAndTheRightOneOpensHome()
+        {
+            var email = AccessApp.NewEmail();
+            ApiServer.CreateUser(email);
+            var device = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "pelrerio-device-" + System.Guid.NewGuid().ToString("N"));
+            using (var first = AppSession.Start(() => new AppSettings { IsFirstUse = false, PurchaseDisclamerAcepted = true }, device))
+            {
+                AccessApp.LogIn(first, email, "Secret123");
+                first.Do("type \"Enter pin\" 2580");
+                first.Do("type \"Confirm pin\" 2580");
+                first.Do("tap Confirm");
+            }
+
+            using var second = AppSession.Start(stateDirectory: device);
+            Assert.IsType<PinBlockPage>(second.Platform.CurrentPage);
+            foreach (var digit in "2580")
+                second.Do("tap " + digit);
+
+            Assert.IsType<HomePage>(second.Platform.CurrentPage);
+        }
+
+        [Fact]
+        public void TheAppBackFromTheBackgroundAsksForThePin()
+        {
+            using var app = AccessApp.StartUnlocked(ApiServer.CreateUser(AccessApp.NewEmail()));
+
+            app.Do("resume");
+
+            Assert.IsType<PinBlockPage>(app.Platform.CurrentPage);
+        }
+
+        [Fact]
         public void TheWalkthroughCardsLeadToTheLogin()
         {
             using var app = AccessApp.Start(firstUse: true);

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using PelreRio.Languages;
 using PelreRio.Tests.Support;
 using PelreRio.ViewModels.Card;
 using PelreRio.Views;
@@ -98,7 +99,7 @@ namespace PelreRio.Tests.Card
 
             var screen = app.Do("tap pauseSwitch");
 
-            Assert.Contains("Cahnge card status error description", screen);
+            Assert.Contains(AppResources.CahngeCardStatusErrorDescription, screen);
             Assert.Contains("[switch pauseSwitch] off", app.Do("tap Ok"));
             Assert.Equal("BLOCKED", card.State);
         }

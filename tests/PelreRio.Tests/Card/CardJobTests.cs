@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using PelreRio.Languages;
 using PelreRio.Tests.Support;
 using PelreRio.ViewModels.Card;
 using PelreRio.Views;
@@ -155,7 +156,7 @@ namespace PelreRio.Tests.Card
             app.Do("tap Lost");
             app.Do("tap Stole");
             app.Do("tap btnYes");
-            Assert.Contains("Card reported description", app.Do("show"));
+            Assert.Contains(AppResources.CardReportedDescription, app.Do("show"));
             app.Do("tap Ok");
 
             Assert.Equal("BLOCKED", card.State);
@@ -177,7 +178,7 @@ namespace PelreRio.Tests.Card
             Assert.Null(card.Pin);
             app.Do("tap Ok");
             app.Do("type pinEntry 1234");
-            Assert.Contains("Set pin okey tittle", app.Do("tap Continue"));
+            Assert.Contains(AppResources.SetPinOkeyTittle, app.Do("tap Continue"));
             Assert.Equal("1234", card.Pin);
 
             // Continue on the success view only leaves: the PIN is not sent again.

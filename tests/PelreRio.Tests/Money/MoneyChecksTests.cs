@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using PelreRio.Languages;
 using PelreRio.Tests.Support;
 using PelreRio.Views;
 using PelreRioApi;
@@ -75,7 +76,7 @@ namespace PelreRio.Tests.Money
             var screen = app.Do("tap Continue");
 
             Assert.Equal(toPaymentForm, app.Platform.CurrentPage is NuveiFormPage);
-            Assert.Equal(!toPaymentForm, screen.Contains("Minumun amaount error message"));
+            Assert.Equal(!toPaymentForm, screen.Contains(AppResources.MinumunAmaountErrorMessage));
         }
 
         [Fact]

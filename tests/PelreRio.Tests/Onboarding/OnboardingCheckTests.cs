@@ -69,6 +69,19 @@ namespace PelreRio.Tests.Onboarding
         }
 
         [Theory]
+        [InlineData("Argentina", "DNI")]
+        [InlineData("Brazil", "Passport")]
+        public void PersonalData_ChoosingACountry_SelectsOneOfItsDocumentTypes(string country, string documentType)
+        {
+            using var app = OpenHub(OnboardingApp.NewUser());
+            app.Do("tap " + AppResources.PersonalInformation);
+            app.Do("tap Argentina");
+            var screen = app.Do("tap " + country);
+
+            Assert.Contains("[picker] " + documentType, screen);
+        }
+
+        [Theory]
         [InlineData("20-30123", "Engineer", "El Cuit informado es inválido")]
         [InlineData("", "Engineer", "TheFieldXIsRequired")]
         [InlineData("20-30123457-3", null, "YouMustSelectAProfessionalActivity")]

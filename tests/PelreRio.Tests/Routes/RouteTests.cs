@@ -1,4 +1,5 @@
 using System.Linq;
+using PelreRio.Languages;
 using PelreRio.Tests.Support;
 using PelreRioApi;
 using Xunit;
@@ -80,7 +81,7 @@ namespace PelreRio.Tests.Routes
             using var app = RouteApp.SignedIn(user);
 
             app.Do("go insert_card_payment?Amount=1.500,00");
-            var screen = app.Do("tap Load succes description");
+            var screen = app.Do("tap " + AppResources.ConfirmRecharge);
 
             Assert.Contains("El campo número de tarjeta es requerido", screen);
             Assert.Contains("El campo marca de tarjeta es requerido", screen);
@@ -102,7 +103,7 @@ namespace PelreRio.Tests.Routes
             {
                 "type \"Card number\" 4111111111111111", "type Type VISA", "type \"Due date\" 12/28", "type \"Security code\" 123",
                 "type \"Card holder name\" ANA PEREZ", "type \"Owners document\" 30111222", "type Email ana@test.ar",
-                "type 31/12/2022 15/05/1990", "answer Si", "tap Load succes description",
+                "type 31/12/2022 15/05/1990", "answer Si", "tap " + AppResources.ConfirmRecharge,
             })
                 app.Do(command);
 

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Json;
@@ -72,17 +73,18 @@ namespace PelreRio.Tests.Support
         public HeadlessPlatform Platform { get; }
 
         /// <summary>
-        /// Starts the app; arrange sets settings or stand-in values on the clean device before the app starts.
+        /// Starts the app; arrange sets settings or stand-in values on the clean device before the app starts. With
+        /// stateDirectory, the device then takes up the state kept there, as the host does between runs.
         /// </summary>
-        public static AppSession Start(Action arrange = null)
+        public static AppSession Start(Action arrange = null, string stateDirectory = null)
         {
             _ = ApiServer.Url;
-            Preferences.Clear();
-            SecureStorage.RemoveAll();
             StandIn.Reset();
             HeadlessPlatform.SavedProperties.Clear();
             arrange?.Invoke();
-            return new AppSession(AndroidHead.Start());
+            // App.SetLenguage falls back to this culture: each session starts in English, whatever the machine or an earlier test set.
+            CultureInfo.CurrentUICulture = CultureInfo.DefaultThreadCurrentUICulture = CultureInfo.InvariantCulture;
+            return new AppSession(AndroidHead.Start(stateDirectory));
         }
 
         /// <summary>

@@ -123,10 +123,8 @@ namespace PelreRio.ViewModels.OnBoarding
                     });
                 }
 
-                // Passport is selected whatever the country. For Argentina it is not in
-                // DocumentTypes, so the picker and this value can disagree until the user picks
-                // again.
-                SelectedDocumentType = AppResources.Passport;
+                // Passport is selected where the country offers it, else the country's only type.
+                SelectedDocumentType = DocumentTypes.Contains(AppResources.Passport) ? AppResources.Passport : DocumentTypes[0];
                 OnPropertyChanged(nameof(SelectedDocumentType));
             }
         }
