@@ -50,6 +50,8 @@ namespace Xamarin.Essentials
 
         static void Save()
         {
+            if (StandIn.StateDirectory == null)
+                return;
             lock (_lock)
             {
                 StandIn.Save("preferences.json", _stores.ToDictionary(s => s.Key, s => StandIn.ToTyped(s.Value)));

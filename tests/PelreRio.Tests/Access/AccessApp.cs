@@ -41,8 +41,6 @@ namespace PelreRio.Tests.Access
         {
             _ = ApiServer.Url;
             ResetPlugins();
-            Preferences.Clear();
-            SecureStorage.RemoveAll();
             StandIn.Reset();
             HeadlessPlatform.SavedProperties.Clear();
             StandIn.Platform = DevicePlatform.iOS;

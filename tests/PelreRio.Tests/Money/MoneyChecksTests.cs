@@ -106,7 +106,7 @@ namespace PelreRio.Tests.Money
         {
             var ana = MoneyApp.Approved("Ana", 112m);
             if (withCard)
-                ana.CardId = CardEndpoints.Issue(Store, ana.Id, virtualCard: true).Id;
+                Card.CardApp.WithVirtualCard(ana);
             using var app = MoneyApp.SignedIn(ana);
             if (amount != null)
                 app.Do("type entryAmount " + amount);
@@ -119,8 +119,7 @@ namespace PelreRio.Tests.Money
         public void LoadCard_BelowFiveHundredPesos_IsRefused()
         {
             var ana = MoneyApp.Approved("Ana", 112m);
-            var card = CardEndpoints.Issue(Store, ana.Id, virtualCard: true);
-            ana.CardId = card.Id;
+            var card = Card.CardApp.WithVirtualCard(ana);
             var available = card.Available;
             using var app = MoneyApp.SignedIn(ana);
             app.Do("type entryAmount 10");

@@ -190,8 +190,7 @@ namespace PelreRio.Tests.Money
         public void Job24_LoadCard_ConvertsUsdToArs()
         {
             var ana = MoneyApp.Approved("Ana", 112m);
-            var card = CardEndpoints.Issue(Store, ana.Id, virtualCard: true);
-            ana.CardId = card.Id;
+            var card = Card.CardApp.WithVirtualCard(ana);
             var available = card.Available;
             using var app = MoneyApp.SignedIn(ana);
 

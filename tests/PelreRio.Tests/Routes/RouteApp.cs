@@ -16,7 +16,7 @@ namespace PelreRio.Tests.Routes
             var user = ApiServer.CreateUser($"route{Guid.NewGuid():N}@test.ar", approved: true);
             user.NationalIdentifier = (31000000 + user.Id).ToString();
             user.Usd = usd;
-            user.CardId = CardEndpoints.Issue(ApiServer.Store, user.Id, virtualCard: true).Id;
+            Card.CardApp.WithVirtualCard(user);
             return user;
         }
 

@@ -1,4 +1,3 @@
-using System.Linq;
 using PelreRio.Languages;
 using PelreRio.Tests.Support;
 using PelreRioApi;
@@ -54,7 +53,7 @@ namespace PelreRio.Tests.Routes
             Assert.Equal(Home + "/cashin_commission_status/cashin_card_status", app.Location);
             Assert.Contains("Your 7616.70 upload to your card was successful", screen);
             Assert.Equal(400m, user.Usd);
-            Assert.Equal(7616.70m, Card(user).Available);
+            Assert.Equal(7616.70m, Card.CardApp.CardOf(user).Available);
             app.Do("tap Back to top");
             Assert.Equal(Home, app.Location);
         }
@@ -71,7 +70,7 @@ namespace PelreRio.Tests.Routes
             Assert.Contains("saldo insuficiente", screen);
             Assert.Contains("/cashin_commission_status/", app.Location);
             Assert.Equal(50m, user.Usd);
-            Assert.Equal(0m, Card(user).Available);
+            Assert.Equal(0m, Card.CardApp.CardOf(user).Available);
         }
 
         [Fact]
@@ -110,14 +109,14 @@ namespace PelreRio.Tests.Routes
             if (approved)
             {
                 Assert.Equal(Home + "/insert_card_payment/successful_payment", app.Location);
-                Assert.Equal(1500.00m, Card(user).Available);
+                Assert.Equal(1500.00m, Card.CardApp.CardOf(user).Available);
                 app.Do("tap Go to home");
                 Assert.Equal(Home, app.Location);
             }
             else
             {
                 Assert.Equal(Home + "/insert_card_payment", app.Location);
-                Assert.Equal(0m, Card(user).Available);
+                Assert.Equal(0m, Card.CardApp.CardOf(user).Available);
             }
         }
 
@@ -144,7 +143,5 @@ namespace PelreRio.Tests.Routes
 
             Assert.Equal(Home, app.Location);
         }
-
-        private static PelreRioApi.Card Card(User user) => ApiServer.Store.Cards.Single(c => c.Id == user.CardId);
     }
 }
