@@ -81,6 +81,8 @@ namespace PelreRio.Tests.Support
             _ = ApiServer.Url;
             StandIn.Reset();
             HeadlessPlatform.SavedProperties.Clear();
+            // A new start is a new process: the app's static state starts over too.
+            App.IsDoingOnBoarding = false;
             arrange?.Invoke();
             // App.SetLenguage falls back to this culture: each session starts in English, whatever the machine or an earlier test set.
             CultureInfo.CurrentUICulture = CultureInfo.DefaultThreadCurrentUICulture = CultureInfo.InvariantCulture;
