@@ -174,6 +174,9 @@ namespace PelreRio.Host
         public bool Pump(Func<bool> until, TimeSpan? timeout = null)
         {
             CheckMainThread();
+            // The caller's own work (a tap's command, a navigation) counts as main-thread work, as a queued item does:
+            // pages it navigated to are created before the queue's next item runs.
+            Refresh();
             var watch = Stopwatch.StartNew();
             while (true)
             {

@@ -166,7 +166,8 @@ namespace PelreRio.Tests.Access
         {
             var email = AccessApp.NewEmail();
             ApiServer.CreateUser(email);
-            using var app = AccessApp.Start();
+            // A first sign-in: the purchases disclaimer is not accepted yet.
+            using var app = AccessApp.Start(settings => settings.PurchaseDisclamerAcepted = false);
             if (sensor)
                 CrossFingerprint.Current = new FingerprintStandIn { Sensor = AuthenticationType.Fingerprint };
             AccessApp.LogIn(app, email, "Secret123");
@@ -178,6 +179,9 @@ namespace PelreRio.Tests.Access
             Assert.Contains("Pin set correctly", app.Do("tap Confirm"));
 
             Assert.StartsWith("//main/home", app.Location);
+            var modals = Application.Current.MainPage.Navigation.ModalStack;
+            Assert.IsType<PelreRio.Views.Popups.PurchasesDisclaimerPopUpPage>(modals[modals.Count - 2]);
+            Assert.IsType<PelreRio.Components.Dialogs.OkDialog>(modals.Last());
             var settings = new AppSettings();
             Assert.True(settings.IsPinSet);
             Assert.Equal(sensor, settings.FingerprintSaved);

@@ -18,7 +18,7 @@ namespace PelreRio.Tests.Card
         /// </summary>
         [Theory]
         [InlineData(PermissionStatus.Denied, "Comuna 1", "Denaied permission")]
-        [InlineData(PermissionStatus.Granted, "Vicente López", "Out of deliver range")]
+        [InlineData(PermissionStatus.Granted, "Vicente López", "Outside the delivery area")]
         [InlineData(PermissionStatus.Granted, "Comuna 14", null)]
         public void DeliveryOrder_NeedsHoursLocationPermissionAndCABA(PermissionStatus permission, string area, string refusal)
         {
@@ -28,10 +28,10 @@ namespace PelreRio.Tests.Card
             StandIn.Placemarks.Single().SubAdminArea = area;
             app.Do("go //main/requestcard_home");
 
-            var screen = app.Do("tap Request your l atin card");
+            var screen = app.Do("tap " + AppResources.RequestYourLAtinCard);
 
             if (RequestCardViewModel.IsOutOfHours())
-                refusal = "Out of deliver hour";
+                refusal = AppResources.OutOfDeliverHour;
             if (refusal == null)
                 Assert.IsType<CreateShippingOrderPage>(app.Platform.CurrentPage);
             else

@@ -20,7 +20,7 @@ namespace PelreRio.Tests.Card
             using var app = CardApp.SignedIn(user);
 
             app.Do("go //main/requestcard_home");
-            app.Do("tap Reques virtual card");
+            app.Do("tap " + AppResources.RequesVirtualCard);
             app.Do("tap btnYes");
             app.Do("tap btnYes");
             app.Do("type promotionalCodeEntry NOPE");
@@ -48,10 +48,10 @@ namespace PelreRio.Tests.Card
             var user = CardApp.ApprovedUser();
             using var app = CardApp.SignedIn(user);
             app.Do("go //main/requestcard_home");
-            var screen = app.Do("tap Request your l atin card");
+            var screen = app.Do("tap " + AppResources.RequestYourLAtinCard);
             if (RequestCardViewModel.IsOutOfHours())
             {
-                Assert.Contains("Out of deliver hour", screen);
+                Assert.Contains(AppResources.OutOfDeliverHour, screen);
                 app.Do("tap Ok");
                 app.Do("go create_shipping_order");
             }

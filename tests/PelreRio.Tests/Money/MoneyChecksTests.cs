@@ -16,9 +16,9 @@ namespace PelreRio.Tests.Money
 
         [Theory]
         [InlineData("Send", "0", "You must enter an amount")]
-        [InlineData("Send", "10001", "The maximum limit allowed is us ten thousand")]
+        [InlineData("Send", "10001", "The maximum limit allowed is USD 10,000")]
         [InlineData("Ask", "0", "You must enter an amount")]
-        [InlineData("Ask", "10001", "The maximum limit allowed is us ten thousand")]
+        [InlineData("Ask", "10001", "The maximum limit allowed is USD 10,000")]
         public void SendAndAsk_RefuseAmountsOutOfLimits(string tab, string amount, string alert)
         {
             var ana = MoneyApp.Approved("Ana", 20000m);
@@ -54,7 +54,7 @@ namespace PelreRio.Tests.Money
             app.Do("go pendings_approval");
             app.Do("tap To send");
 
-            Assert.Contains("Send request exeeds balance", app.Do("tap Aceptar"));
+            Assert.Contains("The request exceeds your balance", app.Do("tap Aceptar"));
             Assert.Equal("Pending", request.State);
             Assert.Equal((0m, 30m), (ana.Usd, bob.Usd));
         }
@@ -99,7 +99,7 @@ namespace PelreRio.Tests.Money
         }
 
         [Theory]
-        [InlineData(null, true, "Enter a usd amount to convert")]
+        [InlineData(null, true, "Enter a USD amount to convert")]
         [InlineData("500", true, "You do not have enough balance")]
         [InlineData("10", false, "No card yet")]
         public void LoadCard_FromHome_ChecksAmountBalanceAndCard(string amount, bool withCard, string alert)
@@ -126,7 +126,7 @@ namespace PelreRio.Tests.Money
             app.Do("tap Load your card");
             app.Do("type entryAmount 0.5");
 
-            Assert.Contains("The minimun amount to load is AR$500", app.Do("tap Continue"));
+            Assert.Contains("The minimum amount to load is AR$500", app.Do("tap Continue"));
             Assert.Equal((112m, available), (ana.Usd, card.Available));
         }
     }

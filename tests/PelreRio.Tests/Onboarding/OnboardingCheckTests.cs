@@ -92,8 +92,8 @@ namespace PelreRio.Tests.Onboarding
             FillPersonalData(app, user);
             app.Do("tap Next");
             if (activity != null)
-                app.Do("type \"Profecional activity\" " + activity);
-            app.Do("type \"Operation objet\" Business");
+                app.Do("type \"Professional activity\" " + activity);
+            app.Do("type \"Purpose of the operation\" Business");
             app.Do("type CUIL " + cuit);
 
             var screen = app.Do("tap Finish");

@@ -43,8 +43,8 @@ namespace PelreRio.Tests.Onboarding
             app.Do("type \"Postal code\" 2000");
             app.Do("tap Next");
             Assert.EndsWith("onboarding_userdatafinish", app.Location);
-            app.Do("type \"Profecional activity\" Engineer");
-            app.Do("type \"Operation objet\" Business");
+            app.Do("type \"Professional activity\" Engineer");
+            app.Do("type \"Purpose of the operation\" Business");
             app.Do("type CUIL 20-30123457-3");
             app.Do("tap Finish");
             Assert.EndsWith("onboarding_cellphone", app.Location);
