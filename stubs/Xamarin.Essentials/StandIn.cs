@@ -94,14 +94,16 @@ namespace Xamarin.Essentials
         /// </summary>
         public static void KeepStateIn(string directory)
         {
-            StateDirectory = Directory.CreateDirectory(directory).FullName;
-            AppDataDirectory = Path.Combine(StateDirectory, "files");
-            CacheDirectory = Path.Combine(StateDirectory, "cache");
-            foreach (var store in Load<Dictionary<string, Dictionary<string, string[]>>>("preferences.json"))
+            var kept = Directory.CreateDirectory(directory).FullName;
+            AppDataDirectory = Path.Combine(kept, "files");
+            CacheDirectory = Path.Combine(kept, "cache");
+            foreach (var store in Load<Dictionary<string, Dictionary<string, string[]>>>(kept, "preferences.json"))
                 foreach (var pair in FromTyped(store.Value))
                     Preferences.Restore(pair.Key, pair.Value, store.Key);
-            foreach (var pair in Load<Dictionary<string, string>>("securestorage.json"))
+            foreach (var pair in Load<Dictionary<string, string>>(kept, "securestorage.json"))
                 SecureStorage.SetAsync(pair.Key, pair.Value);
+            // Set once the stores are restored, so restoring them does not write their files again, a value at a time.
+            StateDirectory = kept;
         }
 
         /// <summary>Writes a kept store again after a change (nothing when the state is kept in memory).</summary>
@@ -111,9 +113,9 @@ namespace Xamarin.Essentials
                 File.WriteAllText(Path.Combine(StateDirectory, file), JsonSerializer.Serialize(values));
         }
 
-        static T Load<T>(string file) where T : new()
+        static T Load<T>(string directory, string file) where T : new()
         {
-            var path = Path.Combine(StateDirectory, file);
+            var path = Path.Combine(directory, file);
             return File.Exists(path) ? JsonSerializer.Deserialize<T>(File.ReadAllText(path)) : new T();
         }
 
