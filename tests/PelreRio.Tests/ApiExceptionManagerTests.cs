@@ -13,10 +13,10 @@ namespace PelreRio.Tests
     {
         private const string Body = "{\"errorMessage\":\"Invalid password\",\"result\":\"error\",\"httpCode\":409}";
 
-        private static async Task<Exception> HandleAsync(HttpStatusCode statusCode)
+        private static async Task<Exception> HandleAsync(HttpStatusCode statusCode, string body = Body)
         {
             var request = new HttpRequestMessage(HttpMethod.Post, "http://127.0.0.1/authentication/v1/login");
-            var response = new HttpResponseMessage(statusCode) { Content = new StringContent(Body), RequestMessage = request };
+            var response = new HttpResponseMessage(statusCode) { Content = new StringContent(body), RequestMessage = request };
             var apiException = await ApiException.Create(request, HttpMethod.Post, response, new RefitSettings(new NewtonsoftJsonContentSerializer()));
 
             return await Record.ExceptionAsync(() => new ApiExceptionManager().HandleHttpStatusCodeAsync<bool>(apiException));
@@ -45,6 +45,14 @@ namespace PelreRio.Tests
         {
             var ex = Assert.IsType<HttpRequestExceptionEx>(await HandleAsync((HttpStatusCode)418));
             Assert.Equal((HttpStatusCode)409, ex.HttpCode);
+        }
+
+        [Fact]
+        public async Task ABodyThatIsNotTheErrorModelStillGivesTheExceptionOfTheStatus()
+        {
+            Assert.Equal("Internal server error", (await HandleAsync(HttpStatusCode.InternalServerError, "<html>Server Error</html>")).Message);
+            Assert.IsType<NotFoundException>(await HandleAsync(HttpStatusCode.NotFound, ""));
+            Assert.Equal(HttpStatusCode.BadGateway, Assert.IsType<HttpRequestExceptionEx>(await HandleAsync(HttpStatusCode.BadGateway, "")).HttpCode);
         }
     }
 }

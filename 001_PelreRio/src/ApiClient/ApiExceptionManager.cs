@@ -17,13 +17,21 @@ namespace PelreRio.ApiClient
         {
             // The body is parsed as the error model before the status is checked, so every branch
             // below can read it.
-            var badResponse = await ex.GetContentAsAsync<Models.PelreRioApiErrorResponse>();
+            // When the body is not the error model it is left null.
+            Models.PelreRioApiErrorResponse badResponse = null;
+            try
+            {
+                badResponse = await ex.GetContentAsAsync<Models.PelreRioApiErrorResponse>();
+            }
+            catch (Exception)
+            {
+            }
             switch (ex.StatusCode)
             {
                 case System.Net.HttpStatusCode.NotFound:
                 // A bad request is reported as not found, carrying the server's error message.
                 case System.Net.HttpStatusCode.BadRequest:
-                    throw new NotFoundException(badResponse.ErrorMessage, ex);
+                    throw new NotFoundException(badResponse?.ErrorMessage, ex);
 
                 case System.Net.HttpStatusCode.Forbidden:
                 case System.Net.HttpStatusCode.Unauthorized:
@@ -35,8 +43,8 @@ namespace PelreRio.ApiClient
 
                 default:
                     // Codes not listed above take their status from the parsed body rather than
-                    // from the HTTP response itself.
-                    throw new HttpRequestExceptionEx((System.Net.HttpStatusCode)badResponse.HttpCodeStatus, ex.Content);
+                    // from the HTTP response itself, unless the body is not the error model.
+                    throw new HttpRequestExceptionEx(badResponse == null ? ex.StatusCode : (System.Net.HttpStatusCode)badResponse.HttpCodeStatus, ex.Content);
             }
         }
 
