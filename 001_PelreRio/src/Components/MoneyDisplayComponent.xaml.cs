@@ -12,9 +12,10 @@ namespace PelreRio.Components
             var self = (MoneyDisplayComponent)bindable;
             var value = (decimal)newVal;
 
-            // The cast truncates toward zero, so 12.75 shows 12 and -3.5 shows -3; values outside
+            // Rounded to cents first, as the cents below are, so 12.999 shows 13 with 00 cents; the
+            // cast then truncates toward zero, so 12.75 shows 12 and -3.5 shows -3; values outside
             // the int range throw OverflowException.
-            self.intValue.Text = $"{(int)value}";
+            self.intValue.Text = $"{(int)System.Math.Round(value, 2)}";
 
             // Math.Round rounds halves to even, so 12.345 becomes 12.34 and is formatted as
             // "12,34" in the "es" culture.
