@@ -5,7 +5,7 @@ namespace PelreRio.Components
     public partial class NewMoneyDisplayComponent : StackLayout
     {
         /// <summary>
-        /// The new string goes straight into the amount label, and a null Value leaves that label
+        /// The new string goes into the amount label unless masked, and a null Value leaves that label
         /// with null text.
         /// </summary>
         public static readonly BindableProperty ValueProperty =
@@ -13,7 +13,7 @@ namespace PelreRio.Components
             {
                 var element = (NewMoneyDisplayComponent)bindable;
                 string treatedvalue = ((string)newVal);
-                element.intValue.Text = treatedvalue?.ToString();
+                element.intValue.Text = element.Hidden ? "*****" : treatedvalue?.ToString();
             });
 
         /// <summary>
