@@ -26,9 +26,10 @@ namespace PelreRio.Services.Logger
             {
                 return (T)(object)TypeLocator.Resolve<ILogger>();
             }
-            var registerLogger = new KeyValuePair<Type, PermissionStatus>(typeof(T), appTrackingTransparencyStatus);
-            // Only Granted and Denied are registered, so any other status or unregistered T throws
-            // here.
+            var registerLogger = new KeyValuePair<Type, PermissionStatus>(typeof(T),
+                appTrackingTransparencyStatus == PermissionStatus.Granted ? PermissionStatus.Granted : PermissionStatus.Denied);
+            // Only Granted and Denied are registered, so any other status is treated as Denied and an
+            // unregistered T throws here.
             if (!_loggerByPermissionStatus.TryGetValue(registerLogger, out var createLoggerType))
             {
                 throw new KeyNotFoundException($"El tipo {typeof(T).FullName} no está configurado en el LoggerFactory.");
