@@ -83,6 +83,8 @@ namespace PelreRio.ViewModels.Activity
         {
             await base.InitializeAsync();
             _userDialogs.ShowLoading();
+            try
+            {
 
             // The three loads run one after another, and all must finish before any list is built,
             // because each build reads these fields. The false and 100 arguments go unchanged to
@@ -112,9 +114,12 @@ namespace PelreRio.ViewModels.Activity
             GenerateReceivedTransactionsCharts();
             GenerateSentTransactionsCharts();
 
-            // If any await above throws, this line is never reached and the loading dialog stays
-            // on screen.
-            _userDialogs.HideLoading();
+            }
+            finally
+            {
+                // Runs even if an await above throws, so the loading dialog is always dismissed.
+                _userDialogs.HideLoading();
+            }
         }
 
         public ObservableCollection<UserTransaction> AllTransactions
