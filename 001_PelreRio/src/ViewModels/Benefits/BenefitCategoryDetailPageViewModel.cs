@@ -210,12 +210,19 @@ namespace PelreRio.ViewModels.Benefits
         /// </summary>
         private async void FillProductsList()
         {
-            var descuentos = await _operationsService.GetSubCategorysAsync(SelectedCategory.id);
-            // If the service returns null, ProductsList keeps its earlier value, which is null
-            // until a load succeeds.
-            if (descuentos != null)
+            try
             {
-                ProductsList = new ObservableCollection<Category>(descuentos);
+                var descuentos = await _operationsService.GetSubCategorysAsync(SelectedCategory.id);
+                // If the service returns null, ProductsList keeps its earlier value, which is null
+                // until a load succeeds.
+                if (descuentos != null)
+                {
+                    ProductsList = new ObservableCollection<Category>(descuentos);
+                }
+            }
+            catch (Exception ex)
+            {
+                System.Diagnostics.Debug.WriteLine(ex);
             }
            
         }
