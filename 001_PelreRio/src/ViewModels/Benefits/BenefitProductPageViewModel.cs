@@ -193,8 +193,8 @@ namespace PelreRio.ViewModels.Benefits
         }
 
         /// <summary>
-        /// This method is async void, so the rethrow cannot reach the constructor that calls it; if
-        /// the fetch fails, the loader is also left on screen.
+        /// This method is async void, so failures cannot reach the constructor that calls it; if
+        /// the fetch fails, the loader is hidden and the product passed in stays shown.
         /// </summary>
         public async void GetProductDetails(string productId)
         {
@@ -207,7 +207,7 @@ namespace PelreRio.ViewModels.Benefits
             }
             catch
             {
-                throw;
+                _userDialogs.HideLoading();
             }
         }
     }
