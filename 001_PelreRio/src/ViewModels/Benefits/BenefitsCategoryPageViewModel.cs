@@ -68,8 +68,14 @@ namespace PelreRio.ViewModels.Benefits
         {
             // Commands are assigned only after the categories load, so until then the bound
             // commands are null and taps do nothing.
-            await this.FillCategoryList();
-            this.RegisterCommands();
+            try
+            {
+                await this.FillCategoryList();
+            }
+            finally
+            {
+                this.RegisterCommands();
+            }
             await base.InitializeAsync();
         }
 
@@ -163,9 +169,11 @@ namespace PelreRio.ViewModels.Benefits
         private async Task FillCategoryList()
         {
            
-                // If GetCategorysAsync throws, there is no try block, so HideLoading is skipped
-                // and the loader stays visible.
+                // HideLoading runs in the finally block, so the loader is hidden even if
+                // GetCategorysAsync throws.
                 _userDialogs.ShowLoading((string)null, new MaskType?());
+                try
+                {
                 var categories = await _operationsService.GetCategorysAsync();
                 // SingleOrDefault throws if more than one category has this exact name; when there
                 // is a match, that entry is left out of the list.
@@ -176,7 +184,11 @@ namespace PelreRio.ViewModels.Benefits
                 }
                 // CategoryList gets a new list copied from the returned categories.
                 CategoryList = new List<Category>(categories);
+                }
+                finally
+                {
                 _userDialogs.HideLoading();
+                }
           
         }
     }
