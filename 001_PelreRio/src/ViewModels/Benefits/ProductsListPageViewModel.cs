@@ -105,16 +105,14 @@ namespace PelreRio.ViewModels.Benefits
 
             // Page arithmetic: after the first page ProductIndex goes 40, 80, ... and each call
             // asks for the next 40 from that offset.
-            if (!HasNoMoreProducts)
+            if (!HasNoMoreProducts && !LoadingProducts)
             {
                 try
                 {
                     ProductIndex += 40;
-                    // Not awaited, so the catch below only sees errors thrown before the first
-                    // await; later fetch errors escape the async void method.
+                    // Not awaited; fetch errors are handled inside GetDiscountProducts, which also
+                    // clears LoadingProducts when the fetch completes.
                     GetDiscountProducts(40, ProductIndex);
-                    // Reset right away, before the fetch completes.
-                    LoadingProducts = false;
                 }
                 catch (Exception e)
                 {
@@ -184,15 +182,26 @@ namespace PelreRio.ViewModels.Benefits
         /// </summary>
         public async void GetDiscountProducts(int take, int skip)
         {
-            var result = await _operationsService.GetCouponsFromCategorysAsync(take, skip, SelectedCategory.id, false);
-            result.ForEach(x =>
+            LoadingProducts = true;
+            try
             {
-                DiscountsList.Add(x);
-            });
+                var result = await _operationsService.GetCouponsFromCategorysAsync(take, skip, SelectedCategory.id, false);
+                result.ForEach(x =>
+                {
+                    DiscountsList.Add(x);
+                });
 
-            // A page shorter than 40 items marks the end, and later load-more calls do nothing; a
-            // full final page costs one more empty request.
-            HasNoMoreProducts = result.Count < 40;
+                // A page shorter than 40 items marks the end, and later load-more calls do nothing; a
+                // full final page costs one more empty request.
+                HasNoMoreProducts = result.Count < 40;
+            }
+            catch (Exception)
+            {
+            }
+            finally
+            {
+                LoadingProducts = false;
+            }
         }
         #endregion
     }
