@@ -310,26 +310,31 @@ namespace PelreRio.ViewModels.Card
             if (!ValidateAll())
                 return;
             _userDialogs.ShowLoading();
-
-            // A stored dynamic-link code always overrides any code entered in the popup.
-            if (!string.IsNullOrEmpty(_appSettings.DynamicLinksPromCode))
-                PromotianalCode = _appSettings.DynamicLinksPromCode;
-
-            var request = new LinkCard
+            try
             {
-                Pan = CardNumber.Replace(" ", ""),
-                CardHolderId = _appSettings.UserIdNumber,
-                LastFour = FourthNumbers,
-                FourthLineCode = FourthLineCode,
-                PromotionCode = PromotianalCode,
-            };
-            string newCardId = await _cardService.LinkCardWithUser(request);
-            // Saving the new id marks the user as having a physical card, which the cash-in screen
-            // checks.
-            _appSettings.NewCardId = newCardId;
-            _appSettings.HasVirtualCard = false;
-            // Loading stays on during the link call; an exception skips hiding it.
-            _userDialogs.HideLoading();
+                // A stored dynamic-link code always overrides any code entered in the popup.
+                if (!string.IsNullOrEmpty(_appSettings.DynamicLinksPromCode))
+                    PromotianalCode = _appSettings.DynamicLinksPromCode;
+
+                var request = new LinkCard
+                {
+                    Pan = CardNumber.Replace(" ", ""),
+                    CardHolderId = _appSettings.UserIdNumber,
+                    LastFour = FourthNumbers,
+                    FourthLineCode = FourthLineCode,
+                    PromotionCode = PromotianalCode,
+                };
+                string newCardId = await _cardService.LinkCardWithUser(request);
+                // Saving the new id marks the user as having a physical card, which the cash-in screen
+                // checks.
+                _appSettings.NewCardId = newCardId;
+                _appSettings.HasVirtualCard = false;
+            }
+            finally
+            {
+                // Loading stays on during the link call and is hidden even if it throws.
+                _userDialogs.HideLoading();
+            }
             if (await _dialogService.ShowConfirmationDialogAsync(AppResources.GenerateACardPinToMoneyWithdrawl, AppResources.GenerateACardPinPopUpDescription, "ok", AppResources.AtAnotherTimne))
             {
                 await Shell.Current.GoToAsync("generate_pin", true);
