@@ -130,7 +130,10 @@ namespace PelreRio.ViewModels.Card
             if (await _dialogService.ShowConfirmationDialogAsync(AppResources.RequesVirtualCard, AppResources.DoYouHaveAPromotionalCode, AppResources.Yes, AppResources.No))
                 await PopupNavigation.Instance.PushAsync(new PromotionalCodePopUpPage(), true);
             else
+            {
+                PromotionalCode = string.Empty;
                 await CreateVirtualCard();
+            }
         }
         public void RegisterMessages()
         {
@@ -183,17 +186,18 @@ namespace PelreRio.ViewModels.Card
 
             if (permission.Equals(PermissionStatus.Granted))
             {
-                var location = await Geolocation.GetLastKnownLocationAsync();
-                // GetLastKnownLocationAsync can return null, and so can FirstOrDefault, and either
-                // would throw here.
-                var placemarks = await Geocoding.GetPlacemarksAsync(location.Latitude, location.Longitude);
+                var location = await Geolocation.GetLastKnownLocationAsync() ?? await Geolocation.GetLocationAsync();
+                // GetLastKnownLocationAsync can return null, and so can FirstOrDefault; an unknown
+                // area is treated as out of range.
+                var placemarks = location == null ? null : await Geocoding.GetPlacemarksAsync(location.Latitude, location.Longitude);
+                var placemark = placemarks?.FirstOrDefault();
                 // The city area is read from AdminArea on iOS and from SubAdminArea elsewhere,
                 // because the two platforms report it in different fields.
                 var currentLocation = Device.RuntimePlatform == "iOS" ?
-                    placemarks.FirstOrDefault().AdminArea : placemarks.FirstOrDefault().SubAdminArea;
+                    placemark?.AdminArea : placemark?.SubAdminArea;
                 // Matching is by substring on the local placemark name, so it depends on the text
                 // the platform geocoder returns.
-                if (currentLocation.Contains("CABA") || currentLocation.Contains("Comuna"))
+                if (currentLocation != null && (currentLocation.Contains("CABA") || currentLocation.Contains("Comuna")))
                     await Shell.Current.GoToAsync("/create_shipping_order");
                 else
                     await _dialogService.ShowErrorDialogAsync(AppResources.OutOfDeliverRange, AppResources.RequestCardSuggestion);
