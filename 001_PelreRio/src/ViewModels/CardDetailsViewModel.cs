@@ -73,6 +73,7 @@ namespace PelreRio.ViewModels
                 var data = await _onBoardingService.GetUserOnboardingDataAsync(_appSettings.UserId);
 
                 _appSettings.OnBoardingStatus = data.OnboardingStatus;
+                ObApproval = IsOBApprobed(_appSettings.OnBoardingStatus);
 
                 switch (_appSettings.OnBoardingStatus)
                 {
@@ -323,31 +324,40 @@ namespace PelreRio.ViewModels
                 _userDialogs.ShowLoading(AppResources.GettingCardData);
 
                 _alreadyInitialized = true;
-                var card = await _cardService.GetDecodedCard(_appSettings.NewCardId);
+                try
+                {
+                    var card = await _cardService.GetDecodedCard(_appSettings.NewCardId);
 
-                UserName = _appSettings.UserName;
-                _hiddenCardNumber = card.Pan;
-                
-                // Splits the PAN into four groups of 4, so Pan must hold at least 16 characters or
-                // Substring throws. For 16 digits, index 12 takes the last group.
-                _firstNumbers = card.Pan.Substring(0, 4);
-                _secondNumbers = card.Pan.Substring(4, 4);
-                _thirdNumbers = card.Pan.Substring(8, 4);
-                _fourthNumbers = card.Pan.Substring(12, 4);
-                _hiddenCvcCode = card.Cvv2;
-                
+                    UserName = _appSettings.UserName;
+                    _hiddenCardNumber = card.Pan;
+                    
+                    // Splits the PAN into four groups of 4, so Pan must hold at least 16 characters or
+                    // Substring throws. For 16 digits, index 12 takes the last group.
+                    _firstNumbers = card.Pan.Substring(0, 4);
+                    _secondNumbers = card.Pan.Substring(4, 4);
+                    _thirdNumbers = card.Pan.Substring(8, 4);
+                    _fourthNumbers = card.Pan.Substring(12, 4);
+                    _hiddenCvcCode = card.Cvv2;
+                    
 
-                ExpirationDate = card.ExpirationDate;
-                // Set to false here, but the masked "xxxx"/"***" defaults stay shown until the
-                // first toggle, which reveals the digits and then sets it to true.
-                CardDetailsHidden = false;
-            
-                var cardState = await _cardService.GetCardState(_appSettings.NewCardId);
-                // This first assignment happens before HasToTogglePause is set, so loading the
-                // state never calls the service; the next line then arms the guard.
-                IsPaused = cardState.State == CardStatusType.SUSPENDED.ToString();
-                HasToTogglePause = true;
-                IsVirtual = _appSettings.HasVirtualCard;
+                    ExpirationDate = card.ExpirationDate;
+                    // Set to false here, but the masked "xxxx"/"***" defaults stay shown until the
+                    // first toggle, which reveals the digits and then sets it to true.
+                    CardDetailsHidden = false;
+                
+                    var cardState = await _cardService.GetCardState(_appSettings.NewCardId);
+                    // This first assignment happens before HasToTogglePause is set, so loading the
+                    // state never calls the service; the next line then arms the guard.
+                    IsPaused = cardState.State == CardStatusType.SUSPENDED.ToString();
+                    HasToTogglePause = true;
+                    IsVirtual = _appSettings.HasVirtualCard;
+                }
+                catch
+                {
+                    _alreadyInitialized = false;
+                    _userDialogs.HideLoading();
+                    throw;
+                }
 
                 _userDialogs.HideLoading();
                 // Commands exist only after the first load, so bound buttons stay null until then.
@@ -431,14 +441,22 @@ namespace PelreRio.ViewModels
             // Reveals the details before the status change, so the masked state ends.
             if (CardDetailsHidden)
                 await ShowHideCardDetails();
-            var result = await _cardService.ChangeCardStatus(_appSettings.NewCardId, cardData);
+            var succeeded = false;
+            try
+            {
+                succeeded = await _cardService.ChangeCardStatus(_appSettings.NewCardId, cardData) == HttpStatusCode.OK;
+            }
+            catch (System.Exception)
+            {
+                succeeded = false;
+            }
 
             _userDialogs.HideLoading();
 
             HasToTogglePause = false;
             // On success the value is already what the user chose; on failure it is flipped back.
             // Because HasToTogglePause is false here, the revert sends no request.
-            if (result == HttpStatusCode.OK)
+            if (succeeded)
                 IsPaused = IsPaused;
             else
             {
