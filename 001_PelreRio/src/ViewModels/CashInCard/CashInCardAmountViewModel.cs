@@ -438,8 +438,14 @@ namespace PelreRio.ViewModels.CashInCard
 				}
 
 				// Registration runs only after a successful conversion; if it throws, the success
-				// screen is not shown even though the currency was changed.
-				await RegisterToAssstaIfNeeded();
+				// screen is still shown because the currency was already changed.
+				try
+				{
+					await RegisterToAssstaIfNeeded();
+				}
+				catch (Exception)
+				{
+				}
 				
 				_userDialogs.HideLoading();
 				await Shell.Current.GoToAsync("successful_payment");
@@ -526,17 +532,17 @@ namespace PelreRio.ViewModels.CashInCard
 		}
 
 		/// <summary>
-		/// Only Portuguese users see a BRL equivalent; the rate is read synchronously with .Result,
-		/// blocking the calling thread.
+		/// Only Portuguese users see a BRL equivalent; the rate is awaited without blocking the
+		/// calling thread.
 		/// </summary>
-		void CalculateRealesAmount()
+		async void CalculateRealesAmount()
 		{
 			if (!IsPortuguese)
 				return;
 
 			// Registration happens on every call, just before the Get below.
 			DependencyService.Register<IFirebaseRemoteConfigServices>();
-			var exchangeRate = DependencyService.Get<IFirebaseRemoteConfigServices>().GetDollarsRealesExchangeRateAsync().Result;
+			var exchangeRate = await DependencyService.Get<IFirebaseRemoteConfigServices>().GetDollarsRealesExchangeRateAsync();
 
 			RealesEquivalentAmount = double.Parse(Amount.ToString()) * exchangeRate;
 		}
