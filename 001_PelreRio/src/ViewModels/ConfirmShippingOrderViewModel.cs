@@ -100,6 +100,8 @@ namespace PelreRio.ViewModels
         private async Task Next()
         {
             _userDialogs.ShowLoading();
+            try
+            {
             // ShippingData must be set; the constructor assigns it from the injected order.
             var response = await _cardService.ConfirmShippingOrderAsync(ShippingData.ShippingId);
             var encoder = UrlEncoder.Create();
@@ -107,10 +109,16 @@ namespace PelreRio.ViewModels
             // break the query string.
             response.ShareLocationUrl = encoder.Encode(response.ShareLocationUrl);
             _userDialogs.HideLoading();
-            // The loading dialog is hidden before navigation; an exception from the service would
-            // leave it showing.
+            // The loading dialog is hidden before navigation, and also when an exception is
+            // thrown.
             await Shell.Current.GoToAsync("shipping_order_status?Url=" +
                                     response.ShareLocationUrl + "&Id=" + response.ShippingId);
+            }
+            catch
+            {
+                _userDialogs.HideLoading();
+                throw;
+            }
         }
 
         private SandboxedCommand _goBackCommand;
