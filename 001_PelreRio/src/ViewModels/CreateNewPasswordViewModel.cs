@@ -158,9 +158,14 @@ namespace PelreRio.ViewModels
                 Password = NewPassword
             };
 
-            await _authenticationService.PasswordResetAsync(resetUserPassword);
-
-            _userDialogs.HideLoading();
+            try
+            {
+                await _authenticationService.PasswordResetAsync(resetUserPassword);
+            }
+            finally
+            {
+                _userDialogs.HideLoading();
+            }
             await _userDialogs.AlertAsync(AppResources.PasswordChangedSuccessfully, AppResources.ApplicationName, AppResources.Accept);
             await Shell.Current.GoToAsync("///login");
         }
