@@ -106,6 +106,7 @@ namespace PelreRio.ViewModels.Explore
 
                     var singleProductList = new List<DiscountProduct>();
                     singleProductList.Add(Product);
+                    _discountProducts = singleProductList;
 
                     CreatePinList(singleProductList);
                 }
@@ -234,12 +235,12 @@ namespace PelreRio.ViewModels.Explore
 
                 CreatePinList(_discountProducts);
             }
-            catch
+            catch (Exception ex)
             {
-                // Because this method is async void, an exception rethrown here reaches the
-                // synchronization context rather than any caller. The finally block still hides
-                // the loading dialog.
-                throw;
+                // Because this method is async void, an exception rethrown here would reach the
+                // synchronization context rather than any caller, so it is written out instead.
+                // The finally block still hides the loading dialog.
+                System.Diagnostics.Debug.WriteLine(ex);
             }
             finally
             {
@@ -289,7 +290,7 @@ namespace PelreRio.ViewModels.Explore
         public void SetSelectedPin(Pin selectedPin)
         {
             // Looks up the product in the fetched list by parsing the pin tag back to a long. In
-            // single-product mode that list is never filled by this class.
+            // single-product mode that list holds only the given product.
             SelectedProduct = _discountProducts.Where(p => p.id == long.Parse(selectedPin.Tag.ToString())).FirstOrDefault();
         }
 
