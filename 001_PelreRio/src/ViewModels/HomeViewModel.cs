@@ -783,6 +783,8 @@ namespace PelreRio.ViewModels
         {
             _userDialogs.ShowLoading();
 
+            try
+            {
             // Reads the stored language key; a missing key throws here.
             IsPortuguese = Application.Current.Properties["LenguageSelected"].ToString().Equals(App.Languages.Portuguese.ToString());
 
@@ -816,7 +818,11 @@ namespace PelreRio.ViewModels
             // GetOnBoardingData writes into settings.
             await GetCardBalances();
             
-            _userDialogs.HideLoading();
+            }
+            finally
+            {
+                _userDialogs.HideLoading();
+            }
 
             // Reset after loading so that later screens see the overlay flag cleared.
             _appSettings.IsFromOverlay = false;
@@ -1176,7 +1182,7 @@ namespace PelreRio.ViewModels
 
         /// <summary>
         /// Sends the user to the onboarding page that matches the status when onboarding is not
-        /// approved, but the result is always true, so the caller also navigates.
+        /// approved, and then returns false so the caller does not navigate.
         /// </summary>
         private async Task<bool> ValidateUserStatus()
         {
@@ -1197,6 +1203,8 @@ namespace PelreRio.ViewModels
                         await Shell.Current.GoToAsync("///onboardingrejected");
                         break;
                 }
+
+                return false;
             }
 
             return true;
@@ -1339,8 +1347,8 @@ namespace PelreRio.ViewModels
         {
             DependencyService.Register<IFirebaseRemoteConfigServices>();
 
-            // .Result blocks the calling thread until remote config arrives.
-            RemoteConfig remoteConfig = DependencyService.Get<IFirebaseRemoteConfigServices>().GetAsync().Result;
+            // Waits for remote config without blocking the calling thread.
+            RemoteConfig remoteConfig = await DependencyService.Get<IFirebaseRemoteConfigServices>().GetAsync();
 
             if (!HasNewVersion(remoteConfig.RequestedVersion))
                 return;
@@ -1477,17 +1485,16 @@ namespace PelreRio.ViewModels
         }
 
         /// <summary>
-        /// Only computed for Portuguese. A null Quantity makes its string empty, which double.Parse
-        /// rejects.
+        /// Only computed for Portuguese. A null Quantity counts as zero.
         /// </summary>
-        public void CalculateRealesAmount()
+        public async void CalculateRealesAmount()
         {
             if(!IsPortuguese) return;
 
-            // .Result blocks until the remote exchange rate is returned.
-            double dollaros_realesValue = DependencyService.Get<IFirebaseRemoteConfigServices>().GetDollarsRealesExchangeRateAsync().Result;
+            // Waits for the remote exchange rate without blocking the calling thread.
+            double dollaros_realesValue = await DependencyService.Get<IFirebaseRemoteConfigServices>().GetDollarsRealesExchangeRateAsync();
 
-            RealesEquivalentAmount = (double.Parse(Quantity.ToString())*dollaros_realesValue);
+            RealesEquivalentAmount = ((double)(Quantity ?? 0)*dollaros_realesValue);
         }
 
         private void ResetOnboardingSettings()
