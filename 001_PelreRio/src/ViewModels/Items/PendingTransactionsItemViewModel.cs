@@ -95,6 +95,8 @@ namespace PelreRio.ViewModels.Items
         private async Task<bool> ApproveOperation()
         {
             _userDialogs.ShowLoading();
+            try
+            {
             var operationObject = new AcceptSendMoneyRequest
             {
                 MovementReferenceCode = ReferenceCode,
@@ -129,11 +131,19 @@ namespace PelreRio.ViewModels.Items
 
 
             return response;
+            }
+            catch
+            {
+                _userDialogs.HideLoading();
+                throw;
+            }
         }
 
         private async Task<bool> RejectOperation()
         {
             _userDialogs.ShowLoading();
+            try
+            {
             var operationObject = new AcceptSendMoneyRequest
             {
                 MovementReferenceCode = ReferenceCode,
@@ -146,6 +156,12 @@ namespace PelreRio.ViewModels.Items
             OnPropertyChanged(nameof(IsHidden));
             _userDialogs.HideLoading();
             return response;
+            }
+            catch
+            {
+                _userDialogs.HideLoading();
+                throw;
+            }
         }
 
         /// <summary>
