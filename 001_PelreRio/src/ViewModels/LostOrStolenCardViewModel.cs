@@ -113,8 +113,14 @@ namespace PelreRio.ViewModels
            };
 
            // The card blocked is the stored NewCardId, not the CardNumber shown on screen.
-           await _cardService.ChangeCardStatus(_appSettings.NewCardId, cardStatus);
-           _userDialogs.HideLoading();
+           try
+           {
+               await _cardService.ChangeCardStatus(_appSettings.NewCardId, cardStatus);
+           }
+           finally
+           {
+               _userDialogs.HideLoading();
+           }
 
            await _dialogService.ShowOkDialogAsync(AppResources.ApplicationName,AppResources.CardReportedDescription);
 
@@ -140,8 +146,14 @@ namespace PelreRio.ViewModels
                Reason = CardStatusChangeReasonType.ISSUER_INTERNAL_REASON.ToString()
            };
 
-           await _cardService.ChangeCardStatus(_appSettings.NewCardId, cardStatus);
-           _userDialogs.HideLoading();
+           try
+           {
+               await _cardService.ChangeCardStatus(_appSettings.NewCardId, cardStatus);
+           }
+           finally
+           {
+               _userDialogs.HideLoading();
+           }
 
            await _dialogService.ShowOkDialogAsync(AppResources.ApplicationName,AppResources.CardReportedDescription);
 
