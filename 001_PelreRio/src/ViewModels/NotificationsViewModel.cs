@@ -47,6 +47,8 @@ namespace PelreRio.ViewModels
 
             _userDialogs.ShowLoading();
 
+            try
+            {
             var notifications = new List<Notification>();
 
             // Read once so the choice of source and the decision to persist agree, even if
@@ -81,9 +83,12 @@ namespace PelreRio.ViewModels
                 Notifications.Add(new NotificationItemViewModel(notification, _notificationsRepository));
             }
 
-            // Not reached if a fetch or persist throws, so the loading dialog is only hidden on
-            // the success path.
+            }
+            finally
+            {
+            // Runs even if a fetch or persist throws, so the loading dialog is always hidden.
             _userDialogs.HideLoading();
+            }
         }
 
         private ObservableCollection<NotificationItemViewModel> _notifications = new ObservableCollection<NotificationItemViewModel>();
