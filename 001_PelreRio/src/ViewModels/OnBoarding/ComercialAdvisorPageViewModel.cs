@@ -152,11 +152,16 @@ namespace PelreRio.ViewModels.OnBoarding
                 code = Code
             };
 
-            // The loading overlay is hidden only after this call returns. If the call throws, the
-            // overlay stays up and no navigation happens.
-            await _onBoardingService.AssignComercialAdvisor(assign);
-
-            _userDialogs.HideLoading();
+            // The loading overlay is hidden once this call ends, whether or not it throws. If the
+            // call throws, no navigation happens.
+            try
+            {
+                await _onBoardingService.AssignComercialAdvisor(assign);
+            }
+            finally
+            {
+                _userDialogs.HideLoading();
+            }
 
             await Shell.Current.GoToAsync("/onboarding_success");
         }
@@ -167,28 +172,36 @@ namespace PelreRio.ViewModels.OnBoarding
         /// </summary>
         private async void FillComercialAgentList()
         {
-            _userDialogs.ShowLoading();
-
-            var list =  await _onBoardingService.GetComercialAdvisors();
-
-            // The list is seeded with the "no advisor" entry first, so index 0 is always that
-            // entry and the service results follow it.
-            ComercialAdvisorsList = new ObservableCollection<PelreRio.Models.OnBoarding.ComercialAdvisors>
+            try
             {
-                new PelreRio.Models.OnBoarding.ComercialAdvisors
+                _userDialogs.ShowLoading();
+
+                var list =  await _onBoardingService.GetComercialAdvisors();
+
+                // The list is seeded with the "no advisor" entry first, so index 0 is always that
+                // entry and the service results follow it.
+                ComercialAdvisorsList = new ObservableCollection<PelreRio.Models.OnBoarding.ComercialAdvisors>
                 {
-                    Code = "0",
-                    Name = AppResources.IdidNotReciveHelpFromAbusinesAdvisor,
-                    LastName = ""
-                }
-            };
+                    new PelreRio.Models.OnBoarding.ComercialAdvisors
+                    {
+                        Code = "0",
+                        Name = AppResources.IdidNotReciveHelpFromAbusinesAdvisor,
+                        LastName = ""
+                    }
+                };
 
-            ComercialAdvisorsList.AddRange(list);
+                ComercialAdvisorsList.AddRange(list);
 
-            // Choosing the "no advisor" entry by default also sets ShowCodeEntry to false through
-            // the setter.
-            SelectedComercialAdvisor = ComercialAdvisorsList[0];
-            _userDialogs.HideLoading();
+                // Choosing the "no advisor" entry by default also sets ShowCodeEntry to false through
+                // the setter.
+                SelectedComercialAdvisor = ComercialAdvisorsList[0];
+                _userDialogs.HideLoading();
+            }
+            catch (Exception ex)
+            {
+                _userDialogs.HideLoading();
+                await _dialogService.ShowErrorDialogAsync(AppResources.Attention, ex.Message);
+            }
         }
     }
 }
