@@ -221,7 +221,7 @@ namespace PelreRio.ViewModels.OnBoarding
         {
             // The restriction check runs before validation, so a blocked prefix is reported even
             // when the number itself is invalid.
-            if (RestrictedCodes.Contains(SelectedCode)) {
+            if (RestrictedCodes.Contains(SelectedCode.Split('\t')[0])) {
                 await _dialogService.ShowErrorDialogAsync(AppResources.Attention, string.Format(AppResources.TextCantSendVerificationCode, SelectedCode));
                 return;
             }
@@ -245,14 +245,22 @@ namespace PelreRio.ViewModels.OnBoarding
                 Channel = chanel
             };
 
-            await _onBoardingService.SendPhoneVerificationCodeAsync(phoneVerificationRequest);
+            try
+            {
+                await _onBoardingService.SendPhoneVerificationCodeAsync(phoneVerificationRequest);
+            }
+            catch
+            {
+                _userDialogs.HideLoading();
+                throw;
+            }
 
-            // The onboarding object is passed on as raw JSON in the query string. The receiving
-            // page decodes it, as ApplyQueryAttributes does here.
+            // The onboarding object is passed on as URL-encoded JSON in the query string. The
+            // receiving page decodes it, as ApplyQueryAttributes does here.
             var onboardingToSend = JsonConvert.SerializeObject(OnboardingObject);
 
             _userDialogs.HideLoading();
-            await Shell.Current.GoToAsync("/onboarding_phoneverification?phoneNumber=" + phoneVerificationRequest.PhoneNumber + "&OnboardingObject=" + onboardingToSend);
+            await Shell.Current.GoToAsync("/onboarding_phoneverification?phoneNumber=" + phoneVerificationRequest.PhoneNumber + "&OnboardingObject=" + System.Uri.EscapeDataString(onboardingToSend));
         }
 
         /// <summary>
