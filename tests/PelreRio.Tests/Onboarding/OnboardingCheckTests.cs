@@ -1,6 +1,7 @@
 using System.Linq;
 using PelreRio.Languages;
 using PelreRio.Tests.Support;
+using PelreRio.ViewModels;
 using PelreRioApi;
 using Xamarin.Essentials;
 using Xunit;
@@ -100,6 +101,24 @@ namespace PelreRio.Tests.Onboarding
 
             Assert.EndsWith("onboarding_userdatafinish", app.Location);
             Assert.Contains(expected == "TheFieldXIsRequired" ? Text(expected, "Cuit") : Text(expected), screen);
+        }
+
+        [Fact]
+        public void PersonalData_AnAddressWithQueryCharacters_ReachesThePhoneCheckUnchanged()
+        {
+            var user = OnboardingApp.NewUser();
+            using var app = OpenHub(user);
+            FillPersonalData(app, user);
+            app.Do("type Address Mitre 1200 #4 & Paz");
+            app.Do("tap Next");
+            app.Do("type \"Professional activity\" Engineer");
+            app.Do("type \"Purpose of the operation\" Business");
+            app.Do("type CUIL 20-30123457-3");
+            app.Do("tap Finish");
+            app.Do("tap " + AppResources.SendCodeBySMS);
+
+            var vm = Assert.IsType<OnBoardingPhoneVerificationViewModel>(app.ViewModel);
+            Assert.Equal("Mitre 1200 #4 & Paz", vm.OnboardingObject.Address);
         }
 
         [Theory]

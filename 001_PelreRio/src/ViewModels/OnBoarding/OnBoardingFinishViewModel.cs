@@ -328,8 +328,8 @@ namespace PelreRio.ViewModels.OnBoarding
             }
 
             _userDialogs.ShowLoading();
-            // Disabled during validation so the command cannot run twice. On success it is not
-            // enabled again here, which keeps it from firing during navigation.
+            // Disabled during validation so the command cannot run twice. On success it is
+            // enabled again only once navigation has finished, so it cannot fire during it.
             IsButtonEnabled = false;
             if (!ValidateAll())
             {
@@ -349,9 +349,16 @@ namespace PelreRio.ViewModels.OnBoarding
             OnboardingObject.RegisteredVatPayer = IsRegisteredVatPayer;
             string request = JsonConvert.SerializeObject(OnboardingObject);
             _userDialogs.HideLoading();
-            // The JSON is appended without URL encoding; the receiving screen URL-decodes it, the
+            // The JSON is URL-encoded; the receiving screen URL-decodes it, the
             // same way ApplyQueryAttributes does here.
-            await Shell.Current.GoToAsync("/onboarding_cellphone?OnboardingObject=" + request);
+            try
+            {
+                await Shell.Current.GoToAsync("/onboarding_cellphone?OnboardingObject=" + HttpUtility.UrlEncode(request));
+            }
+            finally
+            {
+                IsButtonEnabled = true;
+            }
         }
 
         private async Task GoBack()
