@@ -316,10 +316,9 @@ namespace PelreRio.ViewModels.OnBoarding
                     }
                     else
                     {
-                        // Unlike the document steps, this opens the selfie screen directly,
-                        // without the permission screen and without checking that earlier steps
-                        // are done.
-                        await Shell.Current.GoToAsync("/onboarding_lifeproof");
+                        // As with the document steps, the user goes to the permissions screen,
+                        // which is told which step to resume.
+                        await Shell.Current.GoToAsync($"/onboarding_permissions?nextScreen={parameter}");
                     }
 
                     break;
