@@ -51,6 +51,7 @@ namespace PelreRio.ViewModels
         /// Matches the value ResendVerificationCode resets to.
         /// </summary>
         private int timerSecondsRemaining = 60;
+        private int _timerGeneration;
 
         public OnBoardingPhoneVerificationViewModel(
             ILoggerService loggerService,
@@ -224,8 +225,8 @@ namespace PelreRio.ViewModels
             // Reset before StartTimer so the new timer counts down from 60.
             TimerSecondsRemaining = 60;
             WaitingForCode = true;
-            // A timer still running from before is not stopped, so both would decrement the same
-            // counter, reaching zero twice as fast.
+            // A timer still running from before stops at its next tick, so only the new timer
+            // decrements the counter.
             StartTimer();
 
             _userDialogs.HideLoading();
@@ -311,10 +312,16 @@ namespace PelreRio.ViewModels
         /// </summary>
         private void StartTimer()
         {
+            var generation = ++_timerGeneration;
             Device.StartTimer(
                 TimeSpan.FromSeconds(1),
                 () =>
                 {
+                    if (generation != _timerGeneration)
+                    {
+                        return false;
+                    }
+
                     TimerSecondsRemaining--;
 
                     // Stops only on exactly zero; if another path set the counter to zero or
