@@ -86,10 +86,11 @@ namespace PelreRio.ViewModels
                         return;
                     }
 
-                    // After opening settings the method still falls through to the switch, so
-                    // navigation happens even though the permission is still missing.
+                    // After opening settings the method returns, so no navigation happens while
+                    // the permission is still missing.
                     var appSetting = DependencyService.Get<IAppSettingsHandler>();
                     appSetting.OpenAppSettings();
+                    return;
                 }
                 else
                 {

@@ -182,7 +182,7 @@ namespace PelreRio.Tests.Onboarding
 
         [Theory]
         [InlineData(true, "Ahora no", "//main/home", null)]
-        [InlineData(true, "Abrir Ajustes", "onboarding_documentfront", "app settings: opened")]
+        [InlineData(true, "Abrir Ajustes", "onboarding_permissions", "app settings: opened")]
         [InlineData(false, "Accept", "onboarding_permissions", null)]
         public void CameraPermissionMissingOrNoCamera_PermissionsPageOffersTheSettingsOrSaysSo(bool permissionDenied, string answer, string reached, string deviceAction)
         {
