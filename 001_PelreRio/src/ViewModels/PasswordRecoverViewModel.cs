@@ -102,10 +102,17 @@ namespace PelreRio.ViewModels
                 EmailError = true;
                 return;
             }
-            // If the request throws, HideLoading is never reached and the spinner stays up.
+            // HideLoading runs even if the request throws, so the spinner does not stay up.
             _userDialogs.ShowLoading();
-            var response = await _authenticationService.RequestPasswordResetAsync(EmailToValidate);
-            _userDialogs.HideLoading();
+            RequestNewPasswordResponse response;
+            try
+            {
+                response = await _authenticationService.RequestPasswordResetAsync(EmailToValidate);
+            }
+            finally
+            {
+                _userDialogs.HideLoading();
+            }
             // The whole service response travels as JSON in the route query string, so the target
             // page must read it back from the same parameter name.
             await Shell.Current.GoToAsync(
