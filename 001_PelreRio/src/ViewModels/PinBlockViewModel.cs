@@ -140,15 +140,16 @@ namespace PelreRio.ViewModels
                     // stack.
                     await Shell.Current.Navigation.PopToRootAsync(false);
                     await Shell.Current.GoToAsync($"///home");
+                    _userDialogs.HideLoading();
                 }
             }
         }
 
         async Task EnterPin()
         {
-            // PinCode is null until the user types, so this throws if the command runs first.
+            // PinCode is null until the user types and is then compared as an empty entry.
             // Comparison is ordinal and case-sensitive.
-            if (!PinCode.Equals(_pin))
+            if (!(PinCode ?? string.Empty).Equals(_pin))
             {
                 var interaction = new WrongPinAction();
                 _failedAttempts++;
