@@ -412,9 +412,8 @@ namespace PelreRio.ViewModels.Transactions
 
             _userDialogs.ShowLoading();
 
-            // DueDate must be "MM/YY" or "MM/YYYY": month before the slash, year after. Without a
-            // slash, Split('/')[1] throws IndexOutOfRangeException after the loading dialog is
-            // already shown.
+            // DueDate must be "MM/YY" or "MM/YYYY": month before the slash, year after. ValidateAll
+            // rejects a value without a slash before the loading dialog is shown.
             var cardDto = new CardDto
             {
                 TipoDocumento = TypeSelected,
@@ -475,7 +474,7 @@ namespace PelreRio.ViewModels.Transactions
 
         /// <summary>
         /// Rebuilds Errors from scratch and returns true only when every required field is filled.
-        /// Only emptiness is checked, not format.
+        /// Only emptiness is checked, apart from the slash the expiry date needs.
         /// </summary>
         private bool ValidateAll()
         {
@@ -486,7 +485,7 @@ namespace PelreRio.ViewModels.Transactions
             if (string.IsNullOrEmpty(CardBrandSelected) || CardBrandSelected.Equals("Seleccione una marca"))
                 Errors.Add(nameof(CardBrandSelected), "El campo marca de tarjeta es requerido");
 
-            if (string.IsNullOrEmpty(DueDate))
+            if (string.IsNullOrEmpty(DueDate) || !DueDate.Contains("/"))
                 Errors.Add(nameof(DueDate), "El campo fecha de vencimiento es requerido");
 
             if (string.IsNullOrEmpty(SecurityCode))
