@@ -45,10 +45,16 @@ namespace PelreRio.ViewModels.Transactions
             _userDialogs.ShowLoading();
             // The payment is posted on every initialization of this view model; initializing it
             // twice sends it twice.
-            await base.InitializeAsync();
-            await _transactionService.PostNuveiPaymentAsync(NuveiObject);
+            try
+            {
+                await base.InitializeAsync();
+                await _transactionService.PostNuveiPaymentAsync(NuveiObject);
+            }
             
-            _userDialogs.HideLoading();
+            finally
+            {
+                _userDialogs.HideLoading();
+            }
         }
 
         /// <summary>
