@@ -110,15 +110,20 @@ namespace PelreRio.ViewModels.Transactions
 
             _userDialogs.ShowLoading();
 
-            await AskMoneyAsync();
-            // The loading dialog stays up at least half a second after the request finishes before
-            // the success page opens.
-            await Task.Delay(500);
+            try
+            {
+                await AskMoneyAsync();
+                // The loading dialog stays up at least half a second after the request finishes before
+                // the success page opens.
+                await Task.Delay(500);
+            }
+            finally
+            {
+                _userDialogs.HideLoading();
+            }
 
-            _userDialogs.HideLoading();
-
-            // Only reached when AskMoneyAsync completes. If it throws, the steps after it do not
-            // run, so neither HideLoading nor the navigation happens.
+            // Only reached when AskMoneyAsync completes. If it throws, the loading dialog is still
+            // hidden, but the navigation does not happen.
             await Shell.Current.GoToAsync("/transaction_ask_success");
         }
 
