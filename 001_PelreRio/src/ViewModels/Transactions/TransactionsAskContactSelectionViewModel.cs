@@ -211,7 +211,8 @@ namespace PelreRio.ViewModels.Transactions
             {
                 await _contactsHelper.GetLocalContactsAsync().ContinueWith(x =>
                 {
-                    Contacts = new ObservableCollection<PelreRioContact>(x.Result);
+                    if (x.Status == TaskStatus.RanToCompletion)
+                        Contacts = new ObservableCollection<PelreRioContact>(x.Result);
                     _userDialogs.HideLoading();
                 });
 
@@ -245,7 +246,7 @@ namespace PelreRio.ViewModels.Transactions
 
                     _userDialogs.HideLoading();
                     // The whole contact travels as JSON in the route's contact query value.
-                    await Shell.Current.GoToAsync($"/transaction_ask_amount?contact={JsonConvert.SerializeObject(SelectedContact)}");
+                    await Shell.Current.GoToAsync($"/transaction_ask_amount?contact={Uri.EscapeDataString(JsonConvert.SerializeObject(SelectedContact))}");
                     _userDialogs.HideLoading();
                 }
 
