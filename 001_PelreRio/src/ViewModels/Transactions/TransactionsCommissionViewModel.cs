@@ -200,10 +200,15 @@ namespace PelreRio.ViewModels.Transactions
         {
             _userDialogs.ShowLoading();
 
-            await SendMoneyAsync();
-            await Task.Delay(500);
-
-            _userDialogs.HideLoading();
+            try
+            {
+                await SendMoneyAsync();
+                await Task.Delay(500);
+            }
+            finally
+            {
+                _userDialogs.HideLoading();
+            }
 
             await Shell.Current.GoToAsync("/transaction_success");
         }
