@@ -65,9 +65,14 @@ namespace PelreRio.ViewModels
 
             _userDialogs.ShowLoading();
 
-            await GetPendingMovements();
-
-            _userDialogs.HideLoading();
+            try
+            {
+                await GetPendingMovements();
+            }
+            finally
+            {
+                _userDialogs.HideLoading();
+            }
         }
 
         #region Properties
