@@ -38,6 +38,7 @@ namespace PelreRio.Views
             {
                 _userDialogs.ShowLoading();
                 var userData = await _onboardingService.GetUserOnboardingDataAsync(_appSettings.UserId);
+                _userDialogs.HideLoading();
                 // The status is written to settings first because the switch below reads it back
                 // from there, so it always reflects the latest server answer.
                 _appSettings.CardId = userData.CardId;
