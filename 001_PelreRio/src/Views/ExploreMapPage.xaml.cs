@@ -56,13 +56,21 @@ namespace PelreRio.Views
 
         #region Life Cycle
 
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            MessagingCenter.Unsubscribe<ExploreMapPageViewModel, List<Pin>>(this, "GeneratePins");
+            RegisterMessages();
+        }
+
         /// <summary>
-        /// Subscribing in the constructor but unsubscribing here means that after the page has
-        /// disappeared once, it gets no more pins even if it is shown again.
+        /// Unsubscribes while the page is hidden; OnAppearing subscribes again, so the page
+        /// keeps getting pins when it is shown again.
         /// </summary>
         protected override void OnDisappearing()
         {
-            MessagingCenter.Unsubscribe<ExploreMapPageViewModel>(this, "GeneratePins");
+            base.OnDisappearing();
+            MessagingCenter.Unsubscribe<ExploreMapPageViewModel, List<Pin>>(this, "GeneratePins");
         }
 
         /// <summary>
@@ -81,7 +89,15 @@ namespace PelreRio.Views
 
         private async void SetMapPosition()
         {
-            Location currentLocation = await Geolocation.GetLastKnownLocationAsync();
+            Location currentLocation = null;
+            try
+            {
+                currentLocation = await Geolocation.GetLastKnownLocationAsync();
+            }
+            catch (Exception)
+            {
+                currentLocation = null;
+            }
             // With no last known fix, the map falls back to the same coordinates the XAML uses as
             // its initial camera position.
             if (currentLocation == null)
