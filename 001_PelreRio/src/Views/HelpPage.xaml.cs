@@ -27,7 +27,15 @@ namespace PelreRio.Views
 
         private async void OnPhoneTapped(object sender, EventArgs e)
         {
-            await Launcher.OpenAsync(new Uri("tel:+5408005550100"));
+            try
+            {
+                await Launcher.OpenAsync(new Uri("tel:+5408005550100"));
+            }
+            catch (Exception)
+            {
+                // Any launch failure falls back to copying the number for the user.
+                await Clipboard.SetTextAsync("+5408005550100");
+            }
         }
 
         private async void OnEmailTapped(object sender, EventArgs e)
