@@ -49,7 +49,7 @@ namespace PelreRio.Views.Popups
         {
             // Back closes the popup without confirming, so no EmailConfirmed message is sent.
             ClosePopup();
-            return false;
+            return true;
         }
 
         #region Binding properties
@@ -202,8 +202,14 @@ namespace PelreRio.Views.Popups
                 Email = _email,
                 EmailConfirmationToken = confirmationToken.ToUpper()
             };
-            await TypeLocator.Resolve<IAuthenticationService>().ConfirmEmailAsync(request);
-            _userDialogs.HideLoading();
+            try
+            {
+                await TypeLocator.Resolve<IAuthenticationService>().ConfirmEmailAsync(request);
+            }
+            finally
+            {
+                _userDialogs.HideLoading();
+            }
 
             // Reached only after ConfirmEmailAsync returns, so the message and the close happen
             // only once the request has completed.
@@ -218,8 +224,14 @@ namespace PelreRio.Views.Popups
         async Task ResendEmailConfirmation()
         {
             _userDialogs.ShowLoading();
-            await TypeLocator.Resolve<IAuthenticationService>().ResendEmailConfirmation(_email);
-            _userDialogs.HideLoading();
+            try
+            {
+                await TypeLocator.Resolve<IAuthenticationService>().ResendEmailConfirmation(_email);
+            }
+            finally
+            {
+                _userDialogs.HideLoading();
+            }
 
             // The resource string takes the address as its {0} placeholder.
             var subtitle = string.Format(AppResources.ANewVerificationCodeHasBeenSentToEmailAddressX, _email);
