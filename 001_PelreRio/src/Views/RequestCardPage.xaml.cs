@@ -34,6 +34,8 @@ namespace PelreRio.Views
             // up per visit.
             Vm.RegisterMessages();
             _userDialogs.ShowLoading();
+            try
+            {
             var onBoardingStatus = await _onboardingService.GetUserOnboardingDataAsync(_appSettings.UserId);
             // The branching below reads the stored status, so it must be saved first.
             _appSettings.OnBoardingStatus = onBoardingStatus.OnboardingStatus;
@@ -81,7 +83,15 @@ namespace PelreRio.Views
                         break;
                 }
             }
-            _userDialogs.HideLoading();
+            }
+            catch (Exception ex)
+            {
+                System.Diagnostics.Debug.WriteLine(ex);
+            }
+            finally
+            {
+                _userDialogs.HideLoading();
+            }
         }
 
         protected override void OnDisappearing()
