@@ -26,9 +26,9 @@ namespace PelreRio.Views {
 
         protected override bool OnBackButtonPressed() {
             ClosePopup();
-            // Returning false lets the back press pass to the system; PopAllAsync also removes any
+            // Returning true keeps the back press from passing to the system; PopAllAsync also removes any
             // other open popups, not just this one.
-            return false;
+            return true;
         }
 
         async void ClosePopup() {
