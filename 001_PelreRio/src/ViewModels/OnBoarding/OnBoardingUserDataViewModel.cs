@@ -632,9 +632,9 @@ namespace PelreRio.ViewModels.OnBoarding
             _appSettings.Gender = SelectedGender;
 
             var serializedObject = JsonConvert.SerializeObject(request);
-            // The JSON goes into the query string as it is. The finish page must parse it from the
+            // The JSON goes into the query string URL-encoded. The finish page must parse it from the
             // "OnboardingObject" attribute.
-            await Shell.Current.GoToAsync($"/onboarding_userdatafinish?OnboardingObject={serializedObject}");
+            await Shell.Current.GoToAsync($"/onboarding_userdatafinish?OnboardingObject={System.Web.HttpUtility.UrlEncode(serializedObject)}");
         }
 
         async Task SelectCountry()
