@@ -173,13 +173,14 @@ namespace PelreRio.ViewModels.Transactions
 
             // Device contacts are fetched on a separate thread. The continuation replaces Contacts
             // and hides the loading dialog, so the dialog stays up until this list arrives.
-            // x.Result rethrows if the fetch faulted.
+            // A faulted fetch leaves Contacts as it was.
             new System.Threading.Thread(async () =>
             {
                 await _contactsHelper.GetLocalContactsAsync().ContinueWith(x =>
                 {
 
-                    Contacts = new ObservableCollection<PelreRioContact>(x.Result);
+                    if (x.Status == TaskStatus.RanToCompletion)
+                        Contacts = new ObservableCollection<PelreRioContact>(x.Result);
                     _userDialogs.HideLoading();
                 });
             }) .Start();
@@ -203,7 +204,7 @@ namespace PelreRio.ViewModels.Transactions
                     _contactsHelper.AddContactoTotRecentContacts(SelectedContact);
                     _userDialogs.HideLoading();
                     // The contact is passed to the amount page as JSON in the query string.
-                    await Shell.Current.GoToAsync("/transaction_amount?contact=" + JsonConvert.SerializeObject(SelectedContact));
+                    await Shell.Current.GoToAsync("/transaction_amount?contact=" + Uri.EscapeDataString(JsonConvert.SerializeObject(SelectedContact)));
                     _userDialogs.HideLoading();
                 }
                 else
