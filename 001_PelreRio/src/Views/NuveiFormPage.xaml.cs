@@ -55,7 +55,7 @@ namespace PelreRio.Views
 
                 await Shell.Current.Navigation.PopToRootAsync(false);
                 await Shell.Current.GoToAsync("/" +
-                    $"successful_charge_usd?NuveiObject={strNuveiObject}");
+                    $"successful_charge_usd?NuveiObject={HttpUtility.UrlEncode(strNuveiObject)}");
             }
         }
 
