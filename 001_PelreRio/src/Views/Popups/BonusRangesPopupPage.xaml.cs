@@ -27,7 +27,7 @@ namespace PelreRio.Views.Popups
         protected override bool OnBackButtonPressed()
         {
             ClosePopup();
-            return false;
+            return true;
         }
 
         public ObservableCollection<PriceDto> BonusPercentages

@@ -17,7 +17,7 @@ namespace PelreRio.Views.Popups
         protected override bool OnBackButtonPressed()
         {
             ClosePopup();
-            return false;
+            return true;
         }
 
         private void Close_Tapped(object sender, EventArgs e)

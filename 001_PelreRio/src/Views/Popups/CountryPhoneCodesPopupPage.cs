@@ -41,9 +41,8 @@ namespace PelreRio.Views.Popups
         {
             ClosePopup();
 
-            // Returning false leaves the back press to the default handling while PopAllAsync
-            // runs.
-            return false;
+            // Returning true keeps the popup framework from popping again what PopAllAsync closes.
+            return true;
         }
 
         private void SearchBar_TextChanged(object sender, TextChangedEventArgs e)

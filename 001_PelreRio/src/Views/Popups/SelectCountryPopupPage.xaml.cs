@@ -46,9 +46,8 @@ namespace PelreRio.Views.Popups
         protected override bool OnBackButtonPressed()
         {
             ClosePopup();
-            // Returning false leaves the back press to the default handling after ClosePopup
-            // starts.
-            return false;
+            // Returning true keeps the popup framework from popping again what ClosePopup closes.
+            return true;
         }
 
         #endregion
