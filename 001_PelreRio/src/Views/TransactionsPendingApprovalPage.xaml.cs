@@ -31,7 +31,7 @@ namespace PelreRio.Views
     }
 
     /// <summary>
-    /// One pending entry of the received list (TransactionsPendingApprovalPage.xaml). Bindings in
+    /// One pending entry of the received list (PendingReceiptTemplate.xaml). Bindings in
     /// the XAML resolve against the item the list supplies.
     /// </summary>
     public partial class PendingReceiptTemplate : ContentView

@@ -240,7 +240,7 @@ namespace PelreRio.Views
     }
 
     /// <summary>
-    /// One pending entry of the sent list (TransactionsPendingApprovalPage.2.xaml). Bindings in
+    /// One pending entry of the sent list (PendingTransferTemplate.xaml). Bindings in
     /// the XAML resolve against the item the list supplies.
     /// </summary>
     public partial class PendingTransferTemplate : ContentView
