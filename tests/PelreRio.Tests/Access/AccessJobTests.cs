@@ -20,7 +20,7 @@ using Xunit;
 
 namespace PelreRio.Tests.Access
 {
-    /// <summary>Jobs 2–12 of access and security, each from the host's start against the API stand-in.</summary>
+    /// <summary>The access and security jobs, each from the host's start against the API stand-in.</summary>
     public class AccessJobTests : IDisposable
     {
         public void Dispose() => AccessApp.ResetPlugins();

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace PelreRio.Tests.Access
 {
-    /// <summary>The first screen chosen by AppShell.InitializeAsync, and the first-run walkthrough (job 1).</summary>
+    /// <summary>The first screen chosen by AppShell.InitializeAsync, and the first-run walkthrough.</summary>
     public class StartTests : System.IDisposable
     {
         public void Dispose() => AccessApp.ResetPlugins();

@@ -6,7 +6,7 @@ using Xunit;
 namespace PelreRio.Tests.Benefits
 {
     /// <summary>
-    /// The checks jobs 34–38 rest on: the partner gate, the location permission and position, the mail fallback.
+    /// The checks the benefits jobs rest on: the partner gate, the location permission and position, the mail fallback.
     /// </summary>
     public class BenefitsCheckTests
     {

@@ -9,13 +9,13 @@ using Xunit;
 namespace PelreRio.Tests.Benefits
 {
     /// <summary>
-    /// Jobs 34–40 (benefits, map, coupons, profile, help, terms, invite) through the app started by the host's platform
+    /// The benefits jobs (benefits, map, coupons, profile, help, terms, invite) through the app started by the host's platform
     /// against the API stand-in.
     /// </summary>
     public class BenefitsJobTests
     {
         [Fact]
-        public void Job34_BrowseBenefitsToAProductAndFindThemOnTheMap()
+        public void BrowseBenefitsToAProductAndFindThemOnTheMap()
         {
             using var app = BenefitsApp.SignedIn(BenefitsApp.ApprovedUser(partner: false));
 
@@ -32,7 +32,7 @@ namespace PelreRio.Tests.Benefits
         }
 
         [Fact]
-        public void Job35_ActivateACouponWithALinkedPartner()
+        public void ActivateACouponWithALinkedPartner()
         {
             var user = BenefitsApp.ApprovedUser(partner: true);
             using var app = BenefitsApp.SignedIn(user);
@@ -47,7 +47,7 @@ namespace PelreRio.Tests.Benefits
         }
 
         [Fact]
-        public async Task Job36_SeeMyActiveCoupons()
+        public async Task SeeMyActiveCoupons()
         {
             var user = BenefitsApp.ApprovedUser(partner: true);
             using (var http = ApiServer.Http)
@@ -63,7 +63,7 @@ namespace PelreRio.Tests.Benefits
         }
 
         [Fact]
-        public void Job37_TheProfileShowsTheSettingsAndKeepsTheLocalEdits()
+        public void TheProfileShowsTheSettingsAndKeepsTheLocalEdits()
         {
             var user = BenefitsApp.ApprovedUser(partner: false);
             using var app = BenefitsApp.SignedIn(user);
@@ -80,7 +80,7 @@ namespace PelreRio.Tests.Benefits
         }
 
         [Fact]
-        public void Job38_HelpShowsTheFaqAndOpensThePhoneAndTheMail()
+        public void HelpShowsTheFaqAndOpensThePhoneAndTheMail()
         {
             using var app = BenefitsApp.SignedIn(BenefitsApp.ApprovedUser(partner: false));
 
@@ -92,7 +92,7 @@ namespace PelreRio.Tests.Benefits
         }
 
         [Fact]
-        public void Job39_ReadTheTermsAndConditions()
+        public void ReadTheTermsAndConditions()
         {
             using var app = BenefitsApp.SignedIn(BenefitsApp.ApprovedUser(partner: false));
 
@@ -102,7 +102,7 @@ namespace PelreRio.Tests.Benefits
         }
 
         [Fact]
-        public void Job40_InviteAFriendFromTheFlyout()
+        public void InviteAFriendFromTheFlyout()
         {
             using var app = BenefitsApp.SignedIn(BenefitsApp.ApprovedUser(partner: false));
 

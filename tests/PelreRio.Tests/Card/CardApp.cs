@@ -27,7 +27,7 @@ namespace PelreRio.Tests.Card
             Preferences.Set("OnBoardingStatus", user.OnboardingStatus);
         });
 
-        /// <summary>The user's virtual card, as job 27 leaves it.</summary>
+        /// <summary>The user's virtual card, as requesting it leaves it.</summary>
         public static PelreRioApi.Card WithVirtualCard(User user)
         {
             var card = CardEndpoints.Issue(ApiServer.Store, user.Id, virtualCard: true);

@@ -10,11 +10,11 @@ using Xunit;
 
 namespace PelreRio.Tests.Card
 {
-    /// <summary>Jobs 27–33, each from the signed-in app's card screens to the card's state on the API stand-in.</summary>
+    /// <summary>The card jobs, each from the signed-in app's card screens to the card's state on the API stand-in.</summary>
     public class CardJobTests
     {
         [Fact]
-        public void Job27_VirtualCard_WithAPromotionalCode_IsCreatedAndShown()
+        public void VirtualCard_WithAPromotionalCode_IsCreatedAndShown()
         {
             var user = CardApp.ApprovedUser();
             using var app = CardApp.SignedIn(user);
@@ -43,7 +43,7 @@ namespace PelreRio.Tests.Card
         /// (CABA, "Comuna 1") passes the range check and the app opens it.
         /// </summary>
         [Fact]
-        public void Job28_DeliveryOrder_IsCreatedFollowedAndDelivered()
+        public void DeliveryOrder_IsCreatedFollowedAndDelivered()
         {
             var user = CardApp.ApprovedUser();
             using var app = CardApp.SignedIn(user);
@@ -75,7 +75,7 @@ namespace PelreRio.Tests.Card
         }
 
         [Fact]
-        public void Job28_DeliveryOrder_IsCancelled()
+        public void DeliveryOrder_IsCancelled()
         {
             var user = CardApp.ApprovedUser();
             var order = CardApp.Order(user, delivered: false);
@@ -90,7 +90,7 @@ namespace PelreRio.Tests.Card
         }
 
         [Fact]
-        public void Job29_PhysicalCard_IsLinked()
+        public void PhysicalCard_IsLinked()
         {
             var user = CardApp.ApprovedUser();
             var (pan, code) = CardApp.UnnamedCard();
@@ -109,7 +109,7 @@ namespace PelreRio.Tests.Card
         }
 
         [Fact]
-        public void Job30_CardDetails_ShowTheNumbers_PauseAndResume()
+        public void CardDetails_ShowTheNumbers_PauseAndResume()
         {
             var user = CardApp.ApprovedUser();
             var card = CardApp.WithVirtualCard(user);
@@ -129,7 +129,7 @@ namespace PelreRio.Tests.Card
         }
 
         [Fact]
-        public void Job31_Movements_OfTheCurrentMonth()
+        public void Movements_OfTheCurrentMonth()
         {
             var user = CardApp.ApprovedUser();
             var card = CardApp.WithVirtualCard(user);
@@ -146,7 +146,7 @@ namespace PelreRio.Tests.Card
         }
 
         [Fact]
-        public void Job32_LostOrStolen_BlocksTheCard()
+        public void LostOrStolen_BlocksTheCard()
         {
             var user = CardApp.ApprovedUser();
             var card = CardApp.WithVirtualCard(user);
@@ -165,7 +165,7 @@ namespace PelreRio.Tests.Card
         }
 
         [Fact]
-        public void Job33_CardPin_ShortRefused_ValidAccepted()
+        public void CardPin_ShortRefused_ValidAccepted()
         {
             var user = CardApp.ApprovedUser();
             var card = CardApp.WithVirtualCard(user);

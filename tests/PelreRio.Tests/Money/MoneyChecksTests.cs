@@ -9,7 +9,7 @@ using Xunit;
 
 namespace PelreRio.Tests.Money
 {
-    /// <summary>The checks jobs 19–24 rest on: amount limits, balance checks and the first cash-in minimum.</summary>
+    /// <summary>The checks the money jobs rest on: amount limits, balance checks and the first cash-in minimum.</summary>
     public class MoneyChecksTests
     {
         private static Store Store => ApiServer.Store;

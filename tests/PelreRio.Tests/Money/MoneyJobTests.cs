@@ -16,13 +16,13 @@ using Xunit;
 
 namespace PelreRio.Tests.Money
 {
-    /// <summary>Jobs 17–26, each from the signed-in app to the balances, movements and screens on the API stand-in.</summary>
+    /// <summary>The money jobs, each from the signed-in app to the balances, movements and screens on the API stand-in.</summary>
     public class MoneyJobTests
     {
         private static Store Store => ApiServer.Store;
 
         [Fact]
-        public void Job17_Home_ShowsBalancesLastMovementsAndSetsTheCardTab()
+        public void Home_ShowsBalancesLastMovementsAndSetsTheCardTab()
         {
             var ana = MoneyApp.Approved("Ana", 40m);
             var bob = MoneyApp.Approved("Bob", 50m);
@@ -43,7 +43,7 @@ namespace PelreRio.Tests.Money
         [Theory]
         [InlineData("Card", typeof(RequestCardPage))]
         [InlineData("Benefits club", typeof(BenefitsCategoryPage))]
-        public void Job17_HomeLinks_ReachTheirPages(string link, Type page)
+        public void HomeLinks_ReachTheirPages(string link, Type page)
         {
             using var app = MoneyApp.SignedIn(MoneyApp.Approved("Ana"));
             app.Do("tap " + link);
@@ -53,7 +53,7 @@ namespace PelreRio.Tests.Money
         [Theory]
         [InlineData(true)]
         [InlineData(false)]
-        public void Job18_PurchaseDisclaimer_AcceptedOrTheAppCloses(bool accept)
+        public void PurchaseDisclaimer_AcceptedOrTheAppCloses(bool accept)
         {
             using var app = MoneyApp.Start(MoneyApp.Approved("Ana"), () => Preferences.Set("PurchaseDisclamerAcepted", false));
             Assert.IsType<PurchasesDisclaimerPopUpPage>(app.Platform.CurrentPage);
@@ -77,7 +77,7 @@ namespace PelreRio.Tests.Money
         [InlineData("{\"RequestedVersion\":\"2.0.0\",\"ForceUpdate\":true}", "Go to store", true, true)]
         [InlineData("{\"RequestedVersion\":\"1.0.1\",\"ShowNewVersion\":true}", "Ir a la tienda", true, false)]
         [InlineData("{\"RequestedVersion\":\"1.0.0\",\"ForceUpdate\":true}", null, false, false)]
-        public void Job18_UpdatePrompt_FromRemoteConfig(string remoteConfig, string answer, bool toStore, bool closed)
+        public void UpdatePrompt_FromRemoteConfig(string remoteConfig, string answer, bool toStore, bool closed)
         {
             try
             {
@@ -95,7 +95,7 @@ namespace PelreRio.Tests.Money
         }
 
         [Fact]
-        public void Job19_SendMoney_ToAContact()
+        public void SendMoney_ToAContact()
         {
             var ana = MoneyApp.Approved("Ana", 100m);
             var bob = MoneyApp.Approved("Bob");
@@ -111,7 +111,7 @@ namespace PelreRio.Tests.Money
         }
 
         [Fact]
-        public void Job20_TransferReceipt_IsSharedAsAPdf()
+        public void TransferReceipt_IsSharedAsAPdf()
         {
             var ana = MoneyApp.Approved("Ana", 100m);
             var bob = MoneyApp.Approved("Bob");
@@ -130,7 +130,7 @@ namespace PelreRio.Tests.Money
         }
 
         [Fact]
-        public void Job21_RequestMoney_FromAContact()
+        public void RequestMoney_FromAContact()
         {
             var ana = MoneyApp.Approved("Ana");
             var bob = MoneyApp.Approved("Bob", 30m);
@@ -145,7 +145,7 @@ namespace PelreRio.Tests.Money
         }
 
         [Fact]
-        public void Job22_PendingRequests_AreApprovedOrRejected()
+        public void PendingRequests_AreApprovedOrRejected()
         {
             var ana = MoneyApp.Approved("Ana");
             var bob = MoneyApp.Approved("Bob", 30m);
@@ -164,7 +164,7 @@ namespace PelreRio.Tests.Money
         }
 
         [Fact]
-        public void Job23_CashIn_WithACard_RaisesTheBalanceOncePaid()
+        public void CashIn_WithACard_RaisesTheBalanceOncePaid()
         {
             var ana = MoneyApp.Approved("Ana");
             using var app = MoneyApp.SignedIn(ana);
@@ -187,7 +187,7 @@ namespace PelreRio.Tests.Money
         }
 
         [Fact]
-        public void Job24_LoadCard_ConvertsUsdToArs()
+        public void LoadCard_ConvertsUsdToArs()
         {
             var ana = MoneyApp.Approved("Ana", 112m);
             var card = Card.CardApp.WithVirtualCard(ana);
@@ -205,7 +205,7 @@ namespace PelreRio.Tests.Money
         }
 
         [Fact]
-        public void Job25_Activity_ListsAllReceivedAndSent()
+        public void Activity_ListsAllReceivedAndSent()
         {
             var ana = MoneyApp.Approved("Ana", 100m);
             var bob = MoneyApp.Approved("Bob", 100m);
@@ -226,7 +226,7 @@ namespace PelreRio.Tests.Money
         }
 
         [Fact]
-        public void Job26_Notifications_AreListedCachedAndMarkedRead()
+        public void Notifications_AreListedCachedAndMarkedRead()
         {
             var ana = MoneyApp.Approved("Ana");
             var bob = MoneyApp.Approved("Bob", 50m);

@@ -8,8 +8,8 @@ using Xamarin.Essentials;
 namespace PelreRio.Tests.Onboarding
 {
     /// <summary>
-    /// A user still to verify, the app started signed in as that user (past the purchase disclaimer), and the steps of
-    /// jobs 14 and 15 done beforehand when a test starts later in the flow (after the start: Home clears the steps of a
+    /// A user still to verify, the app started signed in as that user (past the purchase disclaimer), and
+    /// the personal data and photo steps done beforehand when a test starts later in the flow (after the start: Home clears the steps of a
     /// user whose verification is incomplete).
     /// </summary>
     internal static class OnboardingApp
@@ -32,7 +32,7 @@ namespace PelreRio.Tests.Onboarding
             arrange?.Invoke();
         });
 
-        /// <summary>Job 14 done: the stored request and the phone verified at the API.</summary>
+        /// <summary>Personal data done: the stored request and the phone verified at the API.</summary>
         public static void UserDataDone(User user)
         {
             user.PhoneVerified = true;
@@ -45,7 +45,7 @@ namespace PelreRio.Tests.Onboarding
             }));
         }
 
-        /// <summary>Job 15 done: the three photos uploaded (the front one with the given content) and their steps checked.</summary>
+        /// <summary>Photos done: the three photos uploaded (the front one with the given content) and their steps checked.</summary>
         public static void PhotosDone(User user, byte[] frontContent = null)
         {
             var png = new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A, 0, 0, 0, 13 };

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace PelreRio.Tests.Onboarding
 {
-    /// <summary>The checks jobs 13–16 rest on: field rules, phone and code checks, step order, camera permission.</summary>
+    /// <summary>The checks the onboarding jobs rest on: field rules, phone and code checks, step order, camera permission.</summary>
     public class OnboardingCheckTests
     {
         /// <summary>A resource text by key, else the text itself (the app's hard-coded Spanish ones).</summary>

@@ -7,11 +7,11 @@ using Xunit;
 
 namespace PelreRio.Tests.Onboarding
 {
-    /// <summary>Jobs 13–16: identity verification from the app's start against the API stand-in.</summary>
+    /// <summary>Identity verification from the app's start against the API stand-in.</summary>
     public class OnboardingJobTests
     {
         [Fact]
-        public void Job13_SendTabRedirectsToVerification_PostponeGoesHome_NextOpensTheStepsHub()
+        public void SendTabRedirectsToVerification_PostponeGoesHome_NextOpensTheStepsHub()
         {
             var user = OnboardingApp.NewUser();
             using var app = OnboardingApp.SignedIn(user);
@@ -30,7 +30,7 @@ namespace PelreRio.Tests.Onboarding
         }
 
         [Fact]
-        public void Job14_PersonalDataThenPhoneCode_WrongCodeRefused_RightCodeMarksTheStepDone()
+        public void PersonalDataThenPhoneCode_WrongCodeRefused_RightCodeMarksTheStepDone()
         {
             var user = OnboardingApp.NewUser();
             using var app = OnboardingApp.SignedIn(user);
@@ -69,7 +69,7 @@ namespace PelreRio.Tests.Onboarding
         }
 
         [Fact]
-        public void Job15_PhotographIdFrontBackAndSelfie_EachIsUploadedAndChecked()
+        public void PhotographIdFrontBackAndSelfie_EachIsUploadedAndChecked()
         {
             var user = OnboardingApp.NewUser();
             using var app = OnboardingApp.SignedIn(user);
@@ -102,7 +102,7 @@ namespace PelreRio.Tests.Onboarding
         }
 
         [Fact]
-        public void Job16_RejectedPhotoComesBackMarked_RetakenThenValidated_AdvisorChosen()
+        public void RejectedPhotoComesBackMarked_RetakenThenValidated_AdvisorChosen()
         {
             var user = OnboardingApp.NewUser();
             using var app = OnboardingApp.SignedIn(user);
