@@ -176,7 +176,7 @@ namespace PelreRio.ViewModels.Benefits
 
         private async Task GoToHome() => await Xamarin.Forms.Shell.Current.Navigation.PopToRootAsync(true);
 
-        private async Task SeeCouponDetails(DiscountProduct product) => await Xamarin.Forms.Shell.Current.Navigation.PushAsync((Page) new BenefitProductPage(product));
+        private async Task SeeCouponDetails(DiscountProduct product) => await Xamarin.Forms.Shell.Current.Navigation.PushAsync(new BenefitProductPage(product));
 
         private async Task GoToBenefitsMap()
         {
@@ -193,15 +193,15 @@ namespace PelreRio.ViewModels.Benefits
             }
         }
 
-        private async Task SeeAllProducts(Category category) => await Xamarin.Forms.Shell.Current.Navigation.PushAsync((Page) new ProductsListPage(category));
+        private async Task SeeAllProducts(Category category) => await Xamarin.Forms.Shell.Current.Navigation.PushAsync(new ProductsListPage(category));
 
         private void RegisterCommands()
         {
-            this.GoBackCommand = new SandboxedCommand(new Func<Task>(this.GoBack));
-            this.GoToHomeCommand = new SandboxedCommand(new Func<Task>(this.GoToHome));
-            this.SeeCouponDetailsCommand = new SandboxedCommand<DiscountProduct>(new Func<DiscountProduct, Task>(this.SeeCouponDetails));
-            this.GoToBenefitsMapCommand = new SandboxedCommand(new Func<Task>(this.GoToBenefitsMap));
-            this.SeeAllProductsCommad = new SandboxedCommand<Category>(new Func<Category, Task>(this.SeeAllProducts));
+            this.GoBackCommand = new SandboxedCommand(this.GoBack);
+            this.GoToHomeCommand = new SandboxedCommand(this.GoToHome);
+            this.SeeCouponDetailsCommand = new SandboxedCommand<DiscountProduct>(this.SeeCouponDetails);
+            this.GoToBenefitsMapCommand = new SandboxedCommand(this.GoToBenefitsMap);
+            this.SeeAllProductsCommad = new SandboxedCommand<Category>(this.SeeAllProducts);
         }
 
         /// <summary>

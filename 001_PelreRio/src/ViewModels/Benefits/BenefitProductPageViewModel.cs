@@ -121,7 +121,7 @@ namespace PelreRio.ViewModels.Benefits
         {
             try
             {
-                _userDialogs.ShowLoading((string)null, new MaskType?());
+                _userDialogs.ShowLoading();
                 // A BusinessPartnerId of 0 means no partner card is linked to the user, so no
                 // coupon is requested.
                 if (_appSettings.BusinessPartnerId.Equals(0L))
@@ -186,10 +186,10 @@ namespace PelreRio.ViewModels.Benefits
 
         private void RegisterCommands()
         {
-            this.ActivateCouponCommad = new SandboxedCommand(new Func<Task>(this.ActivateCoupon));
-            this.GoBackCommand = new SandboxedCommand(new Func<Task>(this.GoBack));
-            this.GoToHomeCommand = new Command((Action)(() => GoToHome()));
-            this.GoToBenefitsMapCommand = new SandboxedCommand(new Func<Task>(this.GoToBenefitsMap));
+            this.ActivateCouponCommad = new SandboxedCommand(this.ActivateCoupon);
+            this.GoBackCommand = new SandboxedCommand(this.GoBack);
+            this.GoToHomeCommand = new Command(() => GoToHome());
+            this.GoToBenefitsMapCommand = new SandboxedCommand(this.GoToBenefitsMap);
         }
 
         /// <summary>
@@ -200,7 +200,7 @@ namespace PelreRio.ViewModels.Benefits
         {
             try
             {
-                _userDialogs.ShowLoading((string)null, new MaskType?());
+                _userDialogs.ShowLoading();
                 var product = await _operationsService.GetProductsDetailsAsync(int.Parse(productId));
                 Product = product;
                 _userDialogs.HideLoading();

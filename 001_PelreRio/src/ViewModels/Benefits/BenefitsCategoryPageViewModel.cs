@@ -160,10 +160,10 @@ namespace PelreRio.ViewModels.Benefits
 
         private void RegisterCommands()
         {
-            this.GoBackCommand = new SandboxedCommand(new System.Func<Task>(this.GoBack));
-            this.GoToHomeCommand = new SandboxedCommand(new System.Func<Task>(this.GoToHome));
-            this.GoToBenefitCategoryDetailsCommand = new SandboxedCommand<Category>(new System.Func<Category, Task>(this.GoToBenefitCategoryDetails));
-            this.GoToActiveCouponsPageCommand = new SandboxedCommand(new System.Func<Task>(this.GoToActiveCouponsPage));
+            this.GoBackCommand = new SandboxedCommand(this.GoBack);
+            this.GoToHomeCommand = new SandboxedCommand(this.GoToHome);
+            this.GoToBenefitCategoryDetailsCommand = new SandboxedCommand<Category>(this.GoToBenefitCategoryDetails);
+            this.GoToActiveCouponsPageCommand = new SandboxedCommand(this.GoToActiveCouponsPage);
         }
 
         private async Task FillCategoryList()
@@ -171,7 +171,7 @@ namespace PelreRio.ViewModels.Benefits
            
                 // HideLoading runs in the finally block, so the loader is hidden even if
                 // GetCategorysAsync throws.
-                _userDialogs.ShowLoading((string)null, new MaskType?());
+                _userDialogs.ShowLoading();
                 try
                 {
                 var categories = await _operationsService.GetCategorysAsync();

@@ -47,8 +47,8 @@ namespace PelreRio.ViewModels.Card.Pin
             this._cardService = cardService;
             this._appSettings = appSettings;
             this._userDialogs = userDialogs;
-            this.GoBackCommand = new SandboxedCommand(new Func<Task>(this.GoBack));
-            this.GeneratePinCommand = new SandboxedCommand(new Func<Task>(this.GeneratePin));
+            this.GoBackCommand = new SandboxedCommand(this.GoBack);
+            this.GeneratePinCommand = new SandboxedCommand(this.GeneratePin);
             this._checkImage = checkImage;
         }
 
