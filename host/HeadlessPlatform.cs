@@ -95,6 +95,10 @@ namespace PelreRio.Host
 
         public void Dispose()
         {
+            // As the head's renderers do when the activity goes and its views detach, the pages shown disappear (and
+            // drop what they subscribed to): the top modal page and the Shell's page under it.
+            CurrentPage?.SendDisappearing();
+            (Application.Current?.MainPage as Shell)?.CurrentPage?.SendDisappearing();
             lock (_lock)
             {
                 _disposed = true;
