@@ -6,6 +6,7 @@ using PelreRio.ViewModels;
 using Plugin.InputKit.Shared.Abstraction;
 using Rg.Plugins.Popup.Services;
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
@@ -74,11 +75,15 @@ namespace PelreRio.Views
                     _vm.Quantity = null;
                     return;
                 }
+                else if (decimal.TryParse(quantity.Replace(',', '.'), NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out var amount))
+                {
+                    // Either "." or "," is taken as the decimal separator, whatever the device's
+                    // culture; text that is not an amount keeps the previous state, as above.
+                    _vm.Quantity = Math.Round(amount, 2);
+                }
                 else
                 {
-                    // decimal.Parse uses the current culture, so which of "." or "," counts as the
-                    // decimal separator depends on the device.
-                    _vm.Quantity = Math.Round(decimal.Parse(quantity), 2);
+                    return;
                 }
 
                 // When tiers overlap, the last matching tier wins. If none matches, DefaultBonus

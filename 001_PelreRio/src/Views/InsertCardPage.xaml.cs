@@ -27,11 +27,16 @@ namespace PelreRio.Views
             Vm.Title = typeof(InsertCardPage).Name;
         }
 
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            Vm.RegisterMessages();
+        }
+
         protected override void OnDisappearing()
         {
             // Messages are released whenever the page disappears, not only when it is closed; a
-            // page shown again reuses this same view model, which is built once in the
-            // constructor.
+            // page shown again reuses this same view model, which OnAppearing subscribes again.
             Vm.UnSubscribeMessages();
             base.OnDisappearing();
         }

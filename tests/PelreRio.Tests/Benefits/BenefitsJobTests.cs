@@ -19,7 +19,7 @@ namespace PelreRio.Tests.Benefits
         {
             using var app = BenefitsApp.SignedIn(BenefitsApp.ApprovedUser(partner: false));
 
-            app.Steps("tap " + AppResources.BenefitsProgram, "tap Gastronom");
+            app.Steps("tap " + AppResources.BenefitsProgram, "tap Gastronomía");
             Assert.Equal("BenefitCategoryDetailPage", app.PageName());
             app.Steps("tap " + AppResources.BenefitsMap);
             Assert.Equal("ExploreMapPage", app.PageName());

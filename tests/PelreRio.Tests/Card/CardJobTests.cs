@@ -97,6 +97,11 @@ namespace PelreRio.Tests.Card
             using var app = CardApp.SignedIn(user);
             app.Do("go //main/requestcard_home");
             app.Do("tap Link your card");
+            app.Do("go help");
+            app.Do("back");
+            app.Do("tap " + AppResources.DoYouHaveAPromotionalCode);
+            app.Do("type promotionalCodeEntry RIO2024");
+            app.Do("tap Validate");
 
             app.Do("type \"Card number\" " + pan);
             app.Do("type \"Fourth line code\" " + code);
@@ -104,7 +109,7 @@ namespace PelreRio.Tests.Card
             app.Do("tap btnYes");
 
             var card = CardApp.CardOf(user);
-            Assert.Equal((pan, false, user.Id), (card.Pan, card.Virtual, card.UserId));
+            Assert.Equal((pan, false, user.Id, "RIO2024"), (card.Pan, card.Virtual, card.UserId, card.PromotionCode));
             Assert.IsType<GeneratePinPage>(app.Platform.CurrentPage);
         }
 

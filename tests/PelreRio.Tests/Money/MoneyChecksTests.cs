@@ -44,6 +44,24 @@ namespace PelreRio.Tests.Money
             Assert.Contains(Xamarin.Essentials.StandIn.Log, l => l.StartsWith("share: text \"Download the PelreRio app\""));
         }
 
+        [Theory]
+        [InlineData("Send")]
+        [InlineData("Ask")]
+        public void InvitationDeclined_TheAppBackFromTheBackgroundStillAsksForThePin(string tab)
+        {
+            var ana = MoneyApp.Approved("Ana", 100m);
+            var stranger = new User { Name = "Carla", LastName = "Diaz", Email = $"carla{Guid.NewGuid():N}@test.ar" };
+            using var app = MoneyApp.SignedIn(ana, stranger);
+            app.Do("tap " + tab);
+            app.Do("tap Carla");
+            app.Do("answer Cancel");
+            new PelreRio.Settings.AppSettings().IsPinSet = true;
+
+            app.Do("resume");
+
+            Assert.IsType<PinBlockPage>(app.Platform.CurrentPage);
+        }
+
         [Fact]
         public void PendingRequest_AboveTheBalance_IsRefused()
         {
@@ -102,6 +120,8 @@ namespace PelreRio.Tests.Money
         [InlineData(null, true, "Enter a USD amount to convert")]
         [InlineData("500", true, "You do not have enough balance")]
         [InlineData("10", false, "No card yet")]
+        [InlineData("11,5", false, "No card yet")]
+        [InlineData("10..", true, "Enter a USD amount to convert")]
         public void LoadCard_FromHome_ChecksAmountBalanceAndCard(string amount, bool withCard, string alert)
         {
             var ana = MoneyApp.Approved("Ana", 112m);
@@ -109,7 +129,7 @@ namespace PelreRio.Tests.Money
                 Card.CardApp.WithVirtualCard(ana);
             using var app = MoneyApp.SignedIn(ana);
             if (amount != null)
-                app.Do("type entryAmount " + amount);
+                Assert.DoesNotContain("! crash", app.Do("type entryAmount " + amount));
 
             Assert.Contains(alert, app.Do("tap Load your card"));
             Assert.IsType<HomePage>(app.Platform.CurrentPage);

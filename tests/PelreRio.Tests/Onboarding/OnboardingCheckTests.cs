@@ -104,11 +104,13 @@ namespace PelreRio.Tests.Onboarding
         }
 
         [Fact]
-        public void PersonalData_AnAddressWithQueryCharacters_ReachesThePhoneCheckUnchanged()
+        public void PersonalData_AccentedNamesAndAnAddressWithQueryCharacters_ReachThePhoneCheckUnchanged()
         {
             var user = OnboardingApp.NewUser();
             using var app = OpenHub(user);
             FillPersonalData(app, user);
+            app.Do("type Name José María");
+            app.Do("type \"Last name\" Muñoz");
             app.Do("type Address Mitre 1200 #4 & Paz");
             app.Do("tap Next");
             app.Do("type \"Professional activity\" Engineer");
@@ -118,7 +120,7 @@ namespace PelreRio.Tests.Onboarding
             app.Do("tap " + AppResources.SendCodeBySMS);
 
             var vm = Assert.IsType<OnBoardingPhoneVerificationViewModel>(app.ViewModel);
-            Assert.Equal("Mitre 1200 #4 & Paz", vm.OnboardingObject.Address);
+            Assert.Equal(("José María", "Muñoz", "Mitre 1200 #4 & Paz"), (vm.OnboardingObject.Name, vm.OnboardingObject.LastName, vm.OnboardingObject.Address));
         }
 
         [Theory]
@@ -178,6 +180,23 @@ namespace PelreRio.Tests.Onboarding
             Assert.Equal("//onboarding/onboarding_status", app.Location);
             Assert.Contains(AppResources.YouMustCompleteTheStepsAboveToContinue, screen);
             Assert.DoesNotContain(ApiServer.Store.Uploads, u => u.UserId == user.Id);
+        }
+
+        [Fact]
+        public void Photo_WhoseUploadFails_LeavesItsStepNotDone()
+        {
+            var user = OnboardingApp.NewUser();
+            using var app = OnboardingApp.SignedIn(user);
+            OnboardingApp.UserDataDone(user);
+            app.Do("go //onboarding");
+            app.Do("tap Next");
+            app.Do("tap " + AppResources.FrontOfIdCard);
+            app.Do("tap " + AppResources.TakePhoto);
+            app.Do("tap takePhotoButton");
+            System.IO.File.WriteAllBytes(Preferences.Get("PathDniFront", ""), new byte[0]);
+
+            Assert.Contains(AppResources.TextUploadImageError, app.Do("tap " + AppResources.Confirm));
+            Assert.False(OnboardingApp.IsDone("IsDniFrontChecked"));
         }
 
         [Theory]

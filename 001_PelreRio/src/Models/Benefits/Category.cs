@@ -17,21 +17,22 @@ namespace PelreRio.Models.Benefits {
         public List<Category> subCategories { get; set; }
         public List<DiscountProduct> topProducts { get; set; }
         /// <summary>
-        /// Getter rewrites name in place, so reading it changes name for later readers; throws if
-        /// name is null.
+        /// The category's flyer image, named after a copy of name (name itself stays as it is);
+        /// throws if name is null.
         /// </summary>
         public string PhotoSource {
             get {
-                if (name == "Educación")
-                    name = "educacion";
-                if (name == "Gastronomía") {
-                    name = name.Replace("í", "i");
+                var photoName = name;
+                if (photoName == "Educación")
+                    photoName = "educacion";
+                if (photoName == "Gastronomía") {
+                    photoName = photoName.Replace("í", "i");
                 }
-                if (name == "Deportes")
-                    name = "Clubes";
+                if (photoName == "Deportes")
+                    photoName = "Clubes";
 
                 // For example "Comida Rapida" gives "comida_rapida_flyer.png".
-                return name.ToLower().Replace(" ", "_") + "_flyer.png";
+                return photoName.ToLower().Replace(" ", "_") + "_flyer.png";
             }
         }
     }

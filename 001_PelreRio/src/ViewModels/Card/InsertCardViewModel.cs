@@ -298,8 +298,8 @@ namespace PelreRio.ViewModels.Card
             OpenCardSerialNumberPopupCommand = new SandboxedCommand(OpenCardSerialNumberPopup);
             UserName = _appSettings.UserName;
             OpenPromotionalCodePopUpCommand = new SandboxedCommand(OpenPromotionalCodePopUp);
-            // The subscription is made once per instance, so a promo code chosen in the popup
-            // lands here until UnSubscribeMessages is called.
+            // Subscribed here and again each time the page appears, so a promo code chosen in the
+            // popup lands here until UnSubscribeMessages is called.
             RegisterMessages();
         }
 
@@ -380,7 +380,7 @@ namespace PelreRio.ViewModels.Card
         {
             await PopupNavigation.Instance.PushAsync(new PromotionalCodePopUpPage(), true);
         }
-        private void RegisterMessages()
+        public void RegisterMessages()
         {
             // Unsubscribing first means repeated registration never adds a second handler.
             UnSubscribeMessages();

@@ -671,7 +671,7 @@ namespace PelreRio.ViewModels.OnBoarding
                 Errors.Remove("Name");
                 Errors.Add("Name", string.Format(AppResources.TheFieldXIsRequired, AppResources.ResourceManager.GetString("Name")));
             }
-            else if (!Regex.IsMatch(Name, @"^[a-zA-Z\s]+$"))
+            else if (!Regex.IsMatch(Name, @"^[\p{L}\s]+$"))
             {
                 Errors.Remove("Name");
                 Errors.Add("Name", AppResources.CannotUseNumbersInThisField);
@@ -682,7 +682,7 @@ namespace PelreRio.ViewModels.OnBoarding
                 Errors.Remove("LastName");
                 Errors.Add("LastName", string.Format(AppResources.TheFieldXIsRequired, AppResources.ResourceManager.GetString("LastName")));
             }
-            else if (!Regex.IsMatch(LastName, @"^[a-zA-Z\s]+$"))
+            else if (!Regex.IsMatch(LastName, @"^[\p{L}\s]+$"))
             {
                 Errors.Remove("LastName");
                 Errors.Add("LastName", AppResources.CannotUseNumbersInThisField);

@@ -122,24 +122,16 @@ namespace PelreRio.ViewModels.OnBoarding
 
             if (currentPage.Contains("documentfront"))
             {
-                // The checked and rejected flags are set before the upload runs, so they stay set
-                // even if the upload fails.
-                _appSettings.IsDniFrontChecked = true;
-                _appSettings.IsDniFrontRejected = false;
                 filePath = _appSettings.PathDniFront;
                 fieldName = "documentfront";
             }
             else if (currentPage.Contains("documentrear"))
             {
-                _appSettings.IsDniRearChecked = true;
-                _appSettings.IsDniRearRejected = false;
                 filePath = _appSettings.PathDniRear;
                 fieldName = "documentrear";
             }
             else if (currentPage.Contains("lifeproof"))
             {
-                _appSettings.IsLifeProofChecked = true;
-                _appSettings.IsLifeProofRejected = false;
                 filePath = _appSettings.PathLifeProof;
                 fieldName = "lifeproof";
             }
@@ -151,7 +143,7 @@ namespace PelreRio.ViewModels.OnBoarding
             multiContent.Add(new StreamContent(stream), fieldName, fileName);
 
             // A null result means the upload failed. On success, the result replaces the local
-            // path saved in settings.
+            // path saved in settings and the slot is marked checked and not rejected.
             var picturePath = await _onBoardingService.UploadFileAsync(_appSettings.UserId, multiContent);
             if (picturePath == null)
             {
@@ -161,14 +153,20 @@ namespace PelreRio.ViewModels.OnBoarding
             {
                 if (currentPage.Contains("documentfront"))
                 {
+                    _appSettings.IsDniFrontChecked = true;
+                    _appSettings.IsDniFrontRejected = false;
                     _appSettings.PathDniFront = picturePath;
                 }
                 else if (currentPage.Contains("documentrear"))
                 {
+                    _appSettings.IsDniRearChecked = true;
+                    _appSettings.IsDniRearRejected = false;
                     _appSettings.PathDniRear = picturePath;
                 }
                 else if (currentPage.Contains("lifeproof"))
                 {
+                    _appSettings.IsLifeProofChecked = true;
+                    _appSettings.IsLifeProofRejected = false;
                     _appSettings.PathLifeProof = picturePath;
                 }
 

@@ -205,16 +205,16 @@ namespace PelreRio.ViewModels.Transactions
                 HasRecentContacts = true;
             }
 
-            // The full contact list is read on a separate thread; the loading dialog stays up
-            // until that list has been assigned.
+            // The full contact list is read on a separate thread and assigned on the main thread;
+            // the loading dialog stays up until that list has been assigned.
             new Thread(async () =>
             {
-                await _contactsHelper.GetLocalContactsAsync().ContinueWith(x =>
+                await _contactsHelper.GetLocalContactsAsync().ContinueWith(x => MainThread.BeginInvokeOnMainThread(() =>
                 {
                     if (x.Status == TaskStatus.RanToCompletion)
                         Contacts = new ObservableCollection<PelreRioContact>(x.Result);
                     _userDialogs.HideLoading();
-                });
+                }));
 
 
             }).Start();
@@ -232,63 +232,68 @@ namespace PelreRio.ViewModels.Transactions
             _userDialogs.ShowLoading();
             _appSettings.IsFromOverlay = true;
 
-            if (SelectedContact != null)
+            try
             {
-                // The checked result replaces the selection, so later steps use the returned
-                // HasOnboardingApproved.
-                SelectedContact = await _contactsService.CheckContactsAsync(SelectedContact);
-
-                if (SelectedContact.HasOnboardingApproved)
+                if (SelectedContact != null)
                 {
-                    // Stored in recents before navigating, so it shows in the recent list on the
-                    // next visit.
-                    _contactsHelper.AddContactoTotRecentContacts(SelectedContact);
+                    // The checked result replaces the selection, so later steps use the returned
+                    // HasOnboardingApproved.
+                    SelectedContact = await _contactsService.CheckContactsAsync(SelectedContact);
 
-                    _userDialogs.HideLoading();
-                    // The whole contact travels as JSON in the route's contact query value.
-                    await Shell.Current.GoToAsync($"/transaction_ask_amount?contact={Uri.EscapeDataString(JsonConvert.SerializeObject(SelectedContact))}");
-                    _userDialogs.HideLoading();
-                }
-
-
-                else
-                {
-                    _userDialogs.HideLoading();
-
-                    var ret = new ConfirmConfig()
-                        .SetMessage(AppResources.TheContactYouAreLookingForIsNotAPelreRioerDoYouWantTo_)
-                        .SetTitle(AppResources.SendInvitation).SetOkText(AppResources.Send).SetCancelText(AppResources.Cancel);
-
-
-                    var response = await _userDialogs.ConfirmAsync(ret);
-
-                    // Declining clears the selection and returns without showing the share sheet.
-                    if (response == false)
+                    if (SelectedContact.HasOnboardingApproved)
                     {
-                        SelectedContact = null;
-                        return;
+                        // Stored in recents before navigating, so it shows in the recent list on the
+                        // next visit.
+                        _contactsHelper.AddContactoTotRecentContacts(SelectedContact);
+
+                        _userDialogs.HideLoading();
+                        // The whole contact travels as JSON in the route's contact query value.
+                        await Shell.Current.GoToAsync($"/transaction_ask_amount?contact={Uri.EscapeDataString(JsonConvert.SerializeObject(SelectedContact))}");
+                        _userDialogs.HideLoading();
                     }
 
-                    await Share.RequestAsync(new ShareTextRequest
-                    {
-                        Title = AppResources.DownloadThePelreRioApp,
-                        Text = AppResources.Invitation_Description
-                    });
 
-                }
+                    else
+                    {
+                        _userDialogs.HideLoading();
+
+                        var ret = new ConfirmConfig()
+                            .SetMessage(AppResources.TheContactYouAreLookingForIsNotAPelreRioerDoYouWantTo_)
+                            .SetTitle(AppResources.SendInvitation).SetOkText(AppResources.Send).SetCancelText(AppResources.Cancel);
+
+
+                        var response = await _userDialogs.ConfirmAsync(ret);
+
+                        // Declining clears the selection and returns without showing the share sheet.
+                        if (response == false)
+                        {
+                            SelectedContact = null;
+                            return;
+                        }
+
+                        await Share.RequestAsync(new ShareTextRequest
+                        {
+                            Title = AppResources.DownloadThePelreRioApp,
+                            Text = AppResources.Invitation_Description
+                        });
+
+                    }
                 
 
-                _userDialogs.HideLoading();
-                // The setter ignores an equal value, so clearing it lets the same contact be
-                // tapped again.
-                SelectedContact = null;
+                    _userDialogs.HideLoading();
+                    // The setter ignores an equal value, so clearing it lets the same contact be
+                    // tapped again.
+                    SelectedContact = null;
+
+                }
+
 
             }
-
-
-
-            _userDialogs.HideLoading();
-            _appSettings.IsFromOverlay = false;
+            finally
+            {
+                _userDialogs.HideLoading();
+                _appSettings.IsFromOverlay = false;
+            }
             await Task.CompletedTask;
 
         }

@@ -171,18 +171,18 @@ namespace PelreRio.ViewModels.Transactions
                 HasRecentContacts = true;
             }
 
-            // Device contacts are fetched on a separate thread. The continuation replaces Contacts
-            // and hides the loading dialog, so the dialog stays up until this list arrives.
-            // A faulted fetch leaves Contacts as it was.
+            // Device contacts are fetched on a separate thread. The continuation, posted to the main
+            // thread, replaces Contacts and hides the loading dialog, so the dialog stays up until
+            // this list arrives. A faulted fetch leaves Contacts as it was.
             new System.Threading.Thread(async () =>
             {
-                await _contactsHelper.GetLocalContactsAsync().ContinueWith(x =>
+                await _contactsHelper.GetLocalContactsAsync().ContinueWith(x => MainThread.BeginInvokeOnMainThread(() =>
                 {
 
                     if (x.Status == TaskStatus.RanToCompletion)
                         Contacts = new ObservableCollection<PelreRioContact>(x.Result);
                     _userDialogs.HideLoading();
-                });
+                }));
             }) .Start();
            
 
@@ -190,52 +190,58 @@ namespace PelreRio.ViewModels.Transactions
         private async Task ContactSelected()
         {
             _userDialogs.ShowLoading();
-            // IsFromOverlay stays true for the selection flow and is reset only at the end of this
-            // method.
+            // IsFromOverlay stays true for the selection flow and is reset when this method ends,
+            // however it ends.
             _appSettings.IsFromOverlay = true;
-            if (SelectedContact != null)
+            try
             {
-                // The service result replaces the selection, and its HasOnboardingApproved flag
-                // decides between a transfer and an invitation.
-                SelectedContact = await _contactsService.CheckContactsAsync(SelectedContact);
-                if (SelectedContact.HasOnboardingApproved)
+                if (SelectedContact != null)
                 {
-
-                    _contactsHelper.AddContactoTotRecentContacts(SelectedContact);
-                    _userDialogs.HideLoading();
-                    // The contact is passed to the amount page as JSON in the query string.
-                    await Shell.Current.GoToAsync("/transaction_amount?contact=" + Uri.EscapeDataString(JsonConvert.SerializeObject(SelectedContact)));
-                    _userDialogs.HideLoading();
-                }
-                else
-                {
-                    _userDialogs.HideLoading();
-                    var confirmConfig = new ConfirmConfig()
-                    .SetMessage(AppResources.TheContactYouAreLookingForIsNotAPelreRioerDoYouWantTo_)
-                    .SetTitle(AppResources.SendInvitation)
-                    .SetOkText(AppResources.Send)
-                    .SetCancelText(AppResources.Cancel);
-                    if (!await _userDialogs.ConfirmAsync(confirmConfig))
+                    // The service result replaces the selection, and its HasOnboardingApproved flag
+                    // decides between a transfer and an invitation.
+                    SelectedContact = await _contactsService.CheckContactsAsync(SelectedContact);
+                    if (SelectedContact.HasOnboardingApproved)
                     {
-                        // Clearing the selection lets the same contact be picked again, because
-                        // the setter ignores an unchanged value.
-                        SelectedContact = null;
-                        return;
+
+                        _contactsHelper.AddContactoTotRecentContacts(SelectedContact);
+                        _userDialogs.HideLoading();
+                        // The contact is passed to the amount page as JSON in the query string.
+                        await Shell.Current.GoToAsync("/transaction_amount?contact=" + Uri.EscapeDataString(JsonConvert.SerializeObject(SelectedContact)));
+                        _userDialogs.HideLoading();
                     }
-
-                    // The invitation goes through the platform share sheet with generic text. It
-                    // is not addressed to the selected contact.
-                    await Xamarin.Essentials.Share.RequestAsync(new ShareTextRequest
+                    else
                     {
-                        Title = AppResources.DownloadThePelreRioApp,
-                        Text = AppResources.Invitation_Description
-                    });
+                        _userDialogs.HideLoading();
+                        var confirmConfig = new ConfirmConfig()
+                        .SetMessage(AppResources.TheContactYouAreLookingForIsNotAPelreRioerDoYouWantTo_)
+                        .SetTitle(AppResources.SendInvitation)
+                        .SetOkText(AppResources.Send)
+                        .SetCancelText(AppResources.Cancel);
+                        if (!await _userDialogs.ConfirmAsync(confirmConfig))
+                        {
+                            // Clearing the selection lets the same contact be picked again, because
+                            // the setter ignores an unchanged value.
+                            SelectedContact = null;
+                            return;
+                        }
+
+                        // The invitation goes through the platform share sheet with generic text. It
+                        // is not addressed to the selected contact.
+                        await Xamarin.Essentials.Share.RequestAsync(new ShareTextRequest
+                        {
+                            Title = AppResources.DownloadThePelreRioApp,
+                            Text = AppResources.Invitation_Description
+                        });
+                    }
+                    _userDialogs.HideLoading();
+                    SelectedContact = null;
                 }
-                _userDialogs.HideLoading();
-                SelectedContact = null;
             }
-            _userDialogs.HideLoading();
-            _appSettings.IsFromOverlay = false;
+            finally
+            {
+                _userDialogs.HideLoading();
+                _appSettings.IsFromOverlay = false;
+            }
             await Task.CompletedTask;
         }
     }
